@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class Achievement : MonoBehaviour
+{
+    public string ID;
+    public string Title;
+    public string Description;
+    public float Progress;
+    public bool Completed;
+}

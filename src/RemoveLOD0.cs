@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Settings only: a parent transform and a Run flag, usable in edit mode.
+/// </summary>
+[ExecuteInEditMode]
+public class RemoveLOD0 : MonoBehaviour
+{
+	public Transform	ParentToRemoveOnChildren;
+	public bool			Run;
+}

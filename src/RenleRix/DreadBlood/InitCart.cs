@@ -1,0 +1,36 @@
+using UnityEngine;
+
+namespace RenleRix.DreadBlood
+{
+    public class InitCart : MonoBehaviour
+    {
+        public InitLights lightsController;
+        private PlayerAnimSpeed animSpeed;
+
+        void OnEnable()
+        {
+            animSpeed = FindObjectOfType<PlayerAnimSpeed>();
+
+            AmplifyColorBase component = IController<PlayerStarter>.Instance.Player.MainCamera.GetComponent<AmplifyColorBase>();
+            if (component)
+            {
+                component.Exposure = 2f;
+                component.BlendAmount = 1;
+            }
+            else if (lightsController)
+            {
+                lightsController.TurnLightsOn();
+            }
+
+            Invoke("StartEngine", 0.75f);
+        }
+
+        void StartEngine()
+        {
+            if (animSpeed)
+            {
+                animSpeed.StartEngine();
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ScoreController : IController<GameController>
+{
+	// Use this for initialization
+	private void Start () {
+		DontDestroyOnLoad (this);
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class TriggerStopPoint : MonoBehaviour
+{
+    void OnTriggerEnter(Collider other)
+    {
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class UITutorialSteamChooser : MonoBehaviour
+{
+    public GameObject SteamVRController;
+    public GameObject Keyboard;
+}
