@@ -1,5 +1,4 @@
 using UnityEngine;
-using DigitalOpus.MB.Core;
 
 public class CharactersMeshBaker : MonoBehaviour
 {

@@ -1,5 +1,3 @@
-using WELNENIX;
-using WELNENIX.HorrorVenture;
 using ElnoTor;
 using UnityEngine;
 using UnityEngine.XR;

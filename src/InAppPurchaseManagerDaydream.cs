@@ -233,6 +233,14 @@ public class InAppPurchaseManagerDaydream : InAppPurchaseManager, IStoreListener
 
     public override void UpdateProductInformation()
     {
+        if (IsInitialized())
+        {
+            foreach (var storeProduct in m_StoreController.products.all)
+            {
+                string sku = storeProduct.definition.id.ToUpper();
+                PlayerConfiguration.SaveProduct(sku, storeProduct.metadata.localizedPriceString, storeProduct.hasReceipt || PlayerConfiguration.GetProductAllowed(sku));
+            }
+        }
     }
 
     #endregion

@@ -11,7 +11,7 @@ public class LoadedState : GameState {
         IController<PlayerStarter>.Instance.Player.Cart.CoasterMode = IController<GameController>.Instance.CoasterType;
 
         ShowCar(IController<PlayerStarter>.Instance.Player);
-        if (IController<PlayerStarter>.Instance.Player.Cart.CoasterMode == TrackCart.CoasterModeEnum.Transport) {
+        if (IController<PlayerStarter>.Instance.Player.Cart.CoasterMode == CoasterType.ARCADE) {
             ChangeCarStats(IController<PlayerStarter>.Instance.Player.Cart);
         }
 
@@ -84,12 +84,12 @@ public class LoadedState : GameState {
         }
 
         if (NewState == GameStateEnum.MENU) {
-            if (IController<GameController>.Instance.CoasterType != TrackCart.CoasterModeEnum.Transport && IController<GameController>.Instance.SimulationType != SimulationType.MULTIPLAYER) {
+            if (IController<GameController>.Instance.CoasterType != CoasterType.ARCADE && IController<GameController>.Instance.SimulationType != SimulationType.MULTIPLAYER) {
                 yield return ScreenFade.Instance.FadeOut(0.75f);
             }
             yield return StartCoroutine(IController<GameController>.Instance.ScenarioManager.CurrentScenarioToLoad.UnloadBundle(false));
         } else if (NewState == GameStateEnum.PLAYING) {
-            if (IController<GameController>.Instance.CoasterType == TrackCart.CoasterModeEnum.Transport || IController<GameController>.Instance.SimulationType == SimulationType.MULTIPLAYER) {
+            if (IController<GameController>.Instance.CoasterType == CoasterType.ARCADE || IController<GameController>.Instance.SimulationType == SimulationType.MULTIPLAYER) {
                 System.GC.Collect();
             }
         }

@@ -38,7 +38,7 @@ public class LoadingState : GameState {
             if (IController<LoadingUI>.Instance) {
                 IController<LoadingUI>.Instance.SetTitle(IController<GameController>.Instance.ScenarioManager.CurrentScenarioToLoad.Name);
                 IController<LoadingUI>.Instance.SetImageIndex(ScenarioUI.CurrentScenarioID);
-                if (IController<LoadingTips>.Instance && IController<GameController>.Instance.CoasterType == TrackCart.CoasterModeEnum.Transport) {
+                if (IController<LoadingTips>.Instance && IController<GameController>.Instance.CoasterType == CoasterType.ARCADE) {
                     IController<LoadingUI>.Instance.SetTip(IController<LoadingTips>.Instance.GetRaceTip());
                 } else if (IController<LoadingTips>.Instance && IController<GameController>.Instance.SimulationType == SimulationType.MULTIPLAYER) {
                     IController<LoadingUI>.Instance.SetTip(IController<LoadingTips>.Instance.GetMultiplayerTip());

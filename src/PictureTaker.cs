@@ -2,7 +2,6 @@ using UnityEngine;
 using System.IO;
 using System;
 using System.Collections;
-using CaptureAndSaveLib;
 
 public class PictureTaker : IController<PictureTaker>
 {

@@ -6,7 +6,6 @@ using System.Security.Cryptography;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using com.evtezo.project;
 
 public class Scenario : MonoBehaviour {
 
@@ -112,7 +111,7 @@ public class Scenario : MonoBehaviour {
         yield return null;
     }
 
-    public IEnumerator DownloadBundle(bool startScene)
+    public IEnumerator DownloadBundle(bool startScene = false)
     {
         if(!IsOnCache())
             Downloading = true;

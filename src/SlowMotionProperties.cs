@@ -1,7 +1,6 @@
 using Extensions;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityStandardAssets.ImageEffects;
 
 [System.Serializable]
 public struct SlowMotionProperties

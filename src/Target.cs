@@ -1,6 +1,5 @@
 using UnityEngine;
 using Extensions;
-using TNRD.Autohook;
 
 public class Target : PoolObject
 {
@@ -45,7 +44,7 @@ public class Target : PoolObject
 		if (!IsAtive)
 			return;
 
-		if (Extensions.ItemOnScreemAnalyser.IsItemOnScreen(IController<PlayerStarter>.Instance.Player.MainCamera, transform.position, -1))
+		if (ItemOnScreemAnalyser.IsItemOnScreen(IController<PlayerStarter>.Instance.Player.MainCamera, transform.position, -1))
 		{
 			transform.LookAt(lookAt);
 			Vector3 e = transform.localEulerAngles;

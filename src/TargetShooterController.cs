@@ -1,7 +1,6 @@
 using Extensions;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityStandardAssets.ImageEffects;
 using System.Linq;
 
 public class TargetShooterController : IController<TargetShooterController>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ZenFulcrum.VR;
 
 public class TriggerForceLOD : TriggerOptimization
 {

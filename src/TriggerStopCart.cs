@@ -1,6 +1,5 @@
 using UnityEngine;
 using ZenFulcrum.Track;
-using ZenFulcrum.VR;
 
 public class TriggerStopCart : MonoBehaviour
 {

@@ -62,7 +62,7 @@ namespace RenleRix.DreadBlood
             // simulation cart, and the coaster type is not Classic.
             if (IController<PlayerStarter>.Instance == null ||
                             !IController<PlayerStarter>.Instance.Player.IsSimulationCartOriginal ||
-                            IController<GameController>.Instance.CoasterType == RenleRix.GameController.Type.Classic)
+                            IController<GameController>.Instance.CoasterType == CoasterType.CLASSIC)
             {
                 StartEngine();
             }

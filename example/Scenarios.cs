@@ -1,0 +1,7 @@
+/// <summary>What each scenario's ride scene holds beside the course.</summary>
+public static class Scenarios
+{
+	public static void Add(Rides.Ride ride)
+	{
+	}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// COUNT: each item caught adds one to its achievement.
+/// </summary>
+public enum AchievementType
+{
+	COUNT
+}

@@ -1,0 +1,12 @@
+public enum LanguageCode
+{
+	EN,
+	PT_BR,
+	ES,
+	FR,
+	DE,
+	ZH_CN,
+	KO,
+	JA,
+	RU
+}
