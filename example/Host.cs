@@ -306,6 +306,7 @@ public sealed class Host
 	void Show(GameObject go, int depth)
 	{
 		var parts = new List<string> { new string(' ', depth * 2) + go.name + (go.activeInHierarchy ? "" : go.activeSelf ? " (inactive parent)" : " (inactive)") };
+		if (depth == 0) parts.Add("at " + go.transform.position);
 		foreach (Component c in go.GetComponents<Component>())
 		{
 			switch (c)

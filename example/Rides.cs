@@ -9,8 +9,8 @@ using ZenFulcrum.Track;
 /// station, a lift hill, a drop, wide curves and hills, a sharp curve that throws a racer off at full speed,
 /// and a braking station; the cart and the player on it; checkpoints and collectables for the race; and
 /// the final trigger. Each scenario adds its own objects (Scenarios.cs). Distances along the course: station
-/// 0-30 m, lift 30-90, drop 90-150, curve 150-323, hill 323-403, curve 403-576, sharp curve 616-710,
-/// braking station 770-830.
+/// 0-30 m, lift 30-120, drop 120-210, curve 210-446, hill 446-526, curve 526-762, sharp curve 802-896,
+/// braking station 956-1016.
 /// </summary>
 public static class Rides
 {
@@ -37,16 +37,17 @@ public static class Rides
 		}
 
 		/// <summary>A trigger box on the course, this far along it.</summary>
-		public GameObject TriggerAt(string name, float metres, float size = 6f)
+		public GameObject TriggerAt(string name, float metres, float size = 6f, GameObject parent = null)
 		{
-			GameObject go = Build.Object(name, Root);
+			GameObject go = Build.Object(name, parent ?? Root);
+			go.tag = "Trigger";
 			go.transform.position = At(metres) + Vector3.up;
 			Build.Trigger(go, size);
 			return go;
 		}
 	}
 
-	public const float CheckpointOne = 95f, CheckpointTwo = 330f, FinalCheckpoint = 740f, Final = 790f;
+	public const float CheckpointOne = 125f, CheckpointTwo = 450f, FinalCheckpoint = 930f, Final = 965f;
 
 	public static void Register()
 	{
@@ -102,12 +103,12 @@ public static class Rides
 		Start("StationTrack");
 		Straight(30, 0);
 		Start("LiftTrack");
-		Straight(60, 15);
+		Straight(90, 15);
 		Start("MainTrack");
-		Straight(60, -15);
-		Curve(90, 110);
-		Hill(80, 6);
-		Curve(-90, 110);
+		Straight(90, -15);
+		Curve(90, 150);
+		Hill(80, 4);
+		Curve(-90, 150);
 		Straight(40, 0);
 		Curve(120, 45);
 		Straight(60, 0);
@@ -123,7 +124,7 @@ public static class Rides
 		for (int i = 0; i + 1 < tracks.Length; i++) tracks[i].NextTrack = tracks[i + 1];
 		tracks[0].acceleration = new Track.SpeedAndForce { direction = Track.SpeedAndForce.ActDirection.Both, maxForce = 3, targetSpeed = 6 };
 		tracks[1].acceleration = new Track.SpeedAndForce { direction = Track.SpeedAndForce.ActDirection.Both, maxForce = 5, targetSpeed = 8 };
-		tracks[tracks.Length - 1].brakes = new Track.SpeedAndForce { direction = Track.SpeedAndForce.ActDirection.Both, maxForce = 6, targetSpeed = 0 };
+		tracks[tracks.Length - 1].brakes = new Track.SpeedAndForce { direction = Track.SpeedAndForce.ActDirection.Both, maxForce = 3, targetSpeed = 0 };
 		return tracks;
 	}
 
@@ -160,12 +161,15 @@ public static class Rides
 		Scenarios.Add(ride);
 	}
 
-	/// <summary>Checkpoints, collectables and an enemy beside the track: the race (NORMAL) only.</summary>
+	/// <summary>Checkpoints (under their controller, which the other modes remove), collectables and an
+	/// enemy beside the track: the race (NORMAL) only.</summary>
 	static void Race(Ride ride)
 	{
+		GameObject controller = Build.Object("Checkpoints");
 		GameObject Checkpoint(string name, float metres)
 		{
-			GameObject go = ride.TriggerAt(name, metres);
+			GameObject go = ride.TriggerAt(name, metres, parent: controller);
+			go.tag = "Checkpoint";
 			go.Add<SnapToTrack>();
 			go.Add<AudioSource>(a => a.clip = Build.Clip("checkpoint", 1f));
 			Build.Object(name + "Flag", go).Add<SpriteRenderer>(s => s.sprite = Build.Asset<Sprite>("flag"));
@@ -178,7 +182,7 @@ public static class Rides
 			new CheckpointController.Checkpoint { Location = Checkpoint("Checkpoint2", CheckpointTwo).transform, Triggers = new Transform[0] },
 			new CheckpointController.Checkpoint { Location = Checkpoint("FinalCheckpoint", FinalCheckpoint).transform, Triggers = new Transform[0] },
 		};
-		Build.Object("Checkpoints").Add<CheckpointController>(c =>
+		controller.Add<CheckpointController>(c =>
 		{
 			c.RideName = ride.Info.Sku;
 			c.Checkpoints = checkpoints;
@@ -187,7 +191,8 @@ public static class Rides
 		string api = ride.Info.Sku.Replace("TREX", "T-REX").Replace("SNOW_LAND", "SNOWLAND") + "_COLLECTABLES";
 		for (int i = 1; i <= 3; i++)
 		{
-			GameObject item = ride.TriggerAt("Collectable" + i, 150f + i * 100f, 3f);
+			GameObject item = ride.TriggerAt("Collectable" + i, 200f + i * 100f, 3f);
+			item.tag = "Achievement";
 			Build.Object("Collectable" + i + "Model", item).Add<MeshRenderer>();
 			item.Add<AudioSource>(a => a.clip = Build.Clip("collect", 0.5f));
 			int id = i;
@@ -201,7 +206,7 @@ public static class Rides
 
 		GameObject enemy = Build.Object("Enemy", ride.Root);
 		enemy.tag = "Enemy";
-		enemy.transform.position = ride.At(500f) + new Vector3(0, 1, 0) + Vector3.Cross(Vector3.up, (ride.At(501f) - ride.At(500f)).normalized) * 8f;
+		enemy.transform.position = ride.At(600f) + new Vector3(0, 1, 0) + Vector3.Cross(Vector3.up, (ride.At(601f) - ride.At(600f)).normalized) * 8f;
 		enemy.Add<BoxCollider>(b => b.size = new Vector3(2, 2, 2));
 	}
 

@@ -3,5 +3,7 @@ public static class Scenarios
 {
 	public static void Add(Rides.Ride ride)
 	{
+		Triggers.Add(ride);
+		ScenarioScripts.Add(ride);
 	}
 }

@@ -7,6 +7,9 @@ public class TriggerRenderScale : MonoBehaviour
 
     void OnTriggerEnter(Collider other)
     {
-
+        if (other.CompareTag("Player"))
+        {
+            IController<GameController>.Instance.UIManager.AdjustRenderScale(RenderScaleAdjustment.GetBestfitRenderScale(Scale, false));
+        }
     }
 }

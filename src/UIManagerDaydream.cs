@@ -217,7 +217,7 @@ public class UIManagerDaydream : UIManager
     {
         if (GameController.Instance.SimulationType == SimulationType.SINGLEPLAYER)
         {
-            if (GameController.Instance.CoasterType == CoasterType.CASUAL)
+            if (GameController.Instance.CoasterType == CoasterType.CASUAL || GameController.Instance.CoasterType == CoasterType.SHOOTER)
             {
                 if (HasTrackedControllers())
                 {
@@ -372,6 +372,19 @@ public class UIManagerDaydream : UIManager
             {
                 player.AccelerateInput = Input.GetButton("Fire1");
                 player.BrakeInput = !player.AccelerateInput;
+            }
+        }
+        else if (GameController.Instance.CoasterType == CoasterType.SHOOTER)
+        {
+            if (HasTrackedControllers() && device != null)
+            {
+                TargetShooterController.Instance.ShootInputRight = device.GetButtonDown(GvrControllerButton.TouchPadButton);
+                TargetShooterController.Instance.SlowInput = device.GetButton(GvrControllerButton.TouchPadButton);
+            }
+            else
+            {
+                TargetShooterController.Instance.ShootInputRight = Input.GetButtonDown("Fire1");
+                TargetShooterController.Instance.SlowInput = Input.GetButton("Fire1");
             }
         }
         else if (GameController.Instance.CoasterType == CoasterType.CASUAL)

@@ -78,8 +78,10 @@ namespace ZenFulcrum.Track {
 		/** How the direction turns per metre around this distance. */
 		public Vector3 GetCurvature(float distance) {
 			float step = Mathf.Min(2f, Length / 4);
-			float from = Mathf.Clamp(distance - step, 0, Length), to = Mathf.Clamp(distance + step, 0, Length);
-			return (GetDirection(to) - GetDirection(from)) / (to - from);
+			int from = Segment(distance - step), to = Segment(distance + step);
+			if (from == to) return Vector3.zero;
+			Vector3 turn = (points[to + 1] - points[to]).normalized - (points[from + 1] - points[from]).normalized;
+			return turn / ((lengths[to] + lengths[to + 1] - lengths[from] - lengths[from + 1]) / 2);
 		}
 
 		/** The distance along the track of the point nearest to position. */
