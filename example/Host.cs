@@ -94,9 +94,9 @@ public sealed class Host
 	{
 		PlayGamesPlatform.Account = o.Account;
 		PlayGamesPlatform.PlayerId = "g-you";
-		PlayGamesPlatform.PlayerName = "You";
+		PlayGamesPlatform.PlayerName = "Rider";
 		var players = new[] { ("g-ana", "Ana", 61250L), ("g-bruno", "Bruno", 64800L), ("g-chen", "Chen", 70125L), ("g-dora", "Dora", 75500L), ("g-emil", "Emil", 82040L), ("g-fatma", "Fatma", 90300L) };
-		foreach (ScenarioInfo s in Catalogue.Scenarios.Where(s => s.Board != null))
+		foreach (ScenarioInfo s in Catalogue.Scenarios.Where(s => s.Board != null && s.Free))
 		{
 			PlayGamesPlatform.Boards[s.Board] = players.ToDictionary(p => p.Item1, p => p.Item3);
 		}
@@ -211,8 +211,13 @@ public sealed class Host
 		return found ?? throw new ArgumentException("no object named " + name);
 	}
 
-	static VRInteractiveItem Item(string name) =>
-		Find(name).GetComponent<VRInteractiveItem>() ?? throw new ArgumentException(name + " has no VRInteractiveItem");
+	/// <summary>The gaze pointer reaches only what is shown.</summary>
+	static VRInteractiveItem Item(string name)
+	{
+		GameObject go = Find(name);
+		if (!go.activeInHierarchy) throw new ArgumentException(name + " is not shown");
+		return go.GetComponent<VRInteractiveItem>() ?? throw new ArgumentException(name + " has no VRInteractiveItem");
+	}
 
 	static void Button(string name, bool down)
 	{
@@ -278,7 +283,7 @@ public sealed class Host
 		else if (result != null && method.ReturnType != typeof(void)) output.WriteLine(result);
 	}
 
-	/// <summary>set OBJECT Component.member VALUE: an inspector edit.</summary>
+	/// <summary>set OBJECT Component.member VALUE: an inspector edit; the value is the rest of the line.</summary>
 	void Set(string[] words)
 	{
 		int dot = words[2].LastIndexOf('.');
@@ -286,11 +291,12 @@ public sealed class Host
 		object target = Find(words[1]).GetComponent(type) ?? throw new ArgumentException(words[1] + " has no " + type.Name);
 		string name = words[2].Substring(dot + 1);
 		FieldInfo field = type.GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
-		if (field != null) field.SetValue(target, Value(words[3], field.FieldType));
+		string value = string.Join(" ", words.Skip(3));
+		if (field != null) field.SetValue(target, Value(value, field.FieldType));
 		else
 		{
 			PropertyInfo property = type.GetProperty(name) ?? throw new ArgumentException("no member " + words[2]);
-			property.SetValue(target, Value(words[3], property.PropertyType));
+			property.SetValue(target, Value(value, property.PropertyType));
 		}
 	}
 
@@ -320,6 +326,7 @@ public sealed class Host
 				case Renderer r when !(c is SpriteRenderer): parts.Add("renderer=" + (r.enabled ? "on" : "off")); break;
 				case Animator a when a.Triggers.Count > 0: parts.Add("animator=" + a.Triggers.Last()); break;
 				case AudioSource a when a.isPlaying: parts.Add("playing=" + (a.clip != null ? a.clip.name : "?")); break;
+				case AudioSource a when a.Played.Count > 0: parts.Add("played=" + (a.Played.Last() != null ? a.Played.Last().name : "?")); break;
 				case Behaviour b when !b.enabled: parts.Add(c.GetType().Name + " disabled"); break;
 			}
 		}

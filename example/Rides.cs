@@ -9,8 +9,9 @@ using ZenFulcrum.Track;
 /// station, a lift hill, a drop, wide curves and hills, a sharp curve that throws a racer off at full speed,
 /// and a braking station; the cart and the player on it; checkpoints and collectables for the race; and
 /// the final trigger. Each scenario adds its own objects (Scenarios.cs). Distances along the course: station
-/// 0-30 m, lift 30-120, drop 120-210, curve 210-446, hill 446-526, curve 526-762, sharp curve 802-896,
-/// braking station 956-1016.
+/// 0-30 m, lift 30-120, drop 120-210, curve 210-446, hill 446-526, curve 526-762, sharp curve 802-1011,
+/// braking station 1071-1131. Past the drop a racer goes faster than the cart's top speed, too fast for the
+/// sharp curve: braking before it, then holding the top speed, passes.
 /// </summary>
 public static class Rides
 {
@@ -47,7 +48,7 @@ public static class Rides
 		}
 	}
 
-	public const float CheckpointOne = 125f, CheckpointTwo = 450f, FinalCheckpoint = 930f, Final = 965f;
+	public const float CheckpointOne = 125f, CheckpointTwo = 450f, FinalCheckpoint = 1045f, Final = 1080f;
 
 	public static void Register()
 	{
@@ -110,7 +111,7 @@ public static class Rides
 		Hill(80, 4);
 		Curve(-90, 150);
 		Straight(40, 0);
-		Curve(120, 45);
+		Curve(120, 100);
 		Straight(60, 0);
 		Start("EndTrack");
 		Straight(60, 0);
@@ -151,6 +152,7 @@ public static class Rides
 			p.maxSpeed = 25f;
 		});
 		Build.Object("PlayerStarter").Add<PlayerStarter>(s => s.Player = player);
+		Build.Object("BlinkEffect").Add<BlinkEffect>(b => b.preferredMaterial = Build.Asset<Material>("flash"));
 
 		GameObject ground = Build.Object("Ground", root, 0, -12, 0);
 		ground.Add<BoxCollider>(b => b.size = new Vector3(2000, 20, 2000));

@@ -75,6 +75,11 @@ public class MenuState : GameState {
             IController<GameController>.Instance.ScenarioManager.Chooser.PlayScenario();
         } else if (OldState != GameStateEnum.PHOTO_ALBUM) {
 
+            if (OldState == GameStateEnum.BUYING && IController<GameController>.Instance.MessageToShowOnMenuEnter.Equals(string.Empty) == false) {
+                IController<MessageBoxManager>.Instance.ShowMessageBoxWithoutTranslate(IController<GameController>.Instance.MessageToShowOnMenuEnter, IController<GameController>.Instance.MessageToShowOnMenuEnterTimeToClose);
+                IController<GameController>.Instance.MessageToShowOnMenuEnter = string.Empty;
+            }
+
             // Validate if the user has internet connection activated
             if (WebConnection.HasInternetConnection() == false) {
                 // when we don't have internet connection, we shouldn't show the dlcs
@@ -110,11 +115,6 @@ public class MenuState : GameState {
                     
                 }
 
-
-                if (OldState == GameStateEnum.BUYING && IController<GameController>.Instance.MessageToShowOnMenuEnter.Equals(string.Empty) == false) {
-                    IController<MessageBoxManager>.Instance.ShowMessageBoxWithoutTranslate(IController<GameController>.Instance.MessageToShowOnMenuEnter, IController<GameController>.Instance.MessageToShowOnMenuEnterTimeToClose);
-                    IController<GameController>.Instance.MessageToShowOnMenuEnter = string.Empty;
-                }
 
                 Debug.Log("[DLC] Updating product info");
                 UpdateProductInformation();

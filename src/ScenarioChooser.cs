@@ -837,6 +837,8 @@ public class ScenarioChooser : MonoBehaviour
 			case MenuState.SOON:
 				if ( !(CurrentScenario.IsBundle && CurrentScenario.Allowed))
 					BuyDownloadButton.gameObject.SetActive(true);
+				if (RestoreButton && newState == MenuState.BUY)
+					RestoreButton.gameObject.SetActive(true);
 				break;
 			case MenuState.CAR_CHOOSER:
 				BuyDownloadConfiguration.InsideIcon.sprite = SelectCarImage;

@@ -53,7 +53,7 @@ namespace UnityEngine
 			this.cacheAs = cacheAs;
 			startFrame = Time.frameCount;
 			bool remote = url.StartsWith("http://") || url.StartsWith("https://");
-			frames = remote && !(cacheAs.HasValue && Caching.IsVersionCached(url, cacheAs.Value)) ? DownloadFrames : 0;
+			frames = remote && Application.internetReachability != NetworkReachability.NotReachable && !(cacheAs.HasValue && Caching.IsVersionCached(url, cacheAs.Value)) ? DownloadFrames : 0;
 		}
 
 		public static WWW LoadFromCacheOrDownload(string url, Hash128 hash) => new WWW(url, hash);
