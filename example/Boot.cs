@@ -79,7 +79,7 @@ public static class Boot
 	{
 		GameObject Line(string label)
 		{
-			GameObject line = Build.Object(prefix + label, root, active: false);
+			GameObject line = Build.Object(prefix + label, root);
 			Build.Text(prefix + label + "Text", line);
 			return line;
 		}

@@ -70,6 +70,7 @@ namespace GooglePlayGames
 			if (!user.authenticated) { callback(false); return; }
 			if (!Boards.TryGetValue(board, out var scores)) Boards[board] = scores = new Dictionary<string, long>();
 			if (!scores.TryGetValue(user.id, out long best) || score < best) scores[user.id] = score;
+			Console.WriteLine("[play games] score " + score + " on " + board);
 			callback(true);
 		}
 
@@ -116,7 +117,7 @@ namespace GooglePlayGames
 
 		public void ReportProgress(string achievementID, double progress, Action<bool> callback)
 		{
-			if (user.authenticated) Progress[achievementID] = Math.Max(progress, Progress.TryGetValue(achievementID, out double p) ? p : 0);
+			if (user.authenticated) SetProgress(achievementID, Math.Max(progress, Progress.TryGetValue(achievementID, out double p) ? p : 0));
 			callback(user.authenticated);
 		}
 
@@ -124,8 +125,14 @@ namespace GooglePlayGames
 		{
 			int total = Achievements.Where(a => a.id == achievementID).Select(a => a.steps).FirstOrDefault();
 			double done = Progress.TryGetValue(achievementID, out double p) ? p : 0;
-			if (user.authenticated) Progress[achievementID] = Math.Min(100, done + steps * 100.0 / (total > 0 ? total : 100));
+			if (user.authenticated) SetProgress(achievementID, Math.Min(100, done + steps * 100.0 / (total > 0 ? total : 100)));
 			callback(user.authenticated);
+		}
+
+		static void SetProgress(string achievementID, double percent)
+		{
+			Progress[achievementID] = percent;
+			Console.WriteLine("[play games] achievement " + achievementID + " " + percent.ToString("0.#", System.Globalization.CultureInfo.InvariantCulture) + "%");
 		}
 
 		public void ShowAchievementsUI()
