@@ -99,6 +99,7 @@ namespace UnityEngine
 			Resume(IsReady);
 			RunInvokes();
 			Broadcast(l => l.lateUpdate);
+			Render();
 			Resume(c => c.wait is WaitForEndOfFrame);
 			RunDestroys();
 		}
@@ -336,11 +337,24 @@ namespace UnityEngine
 		}
 
 		/// <summary>Sends a message to every live, enabled behaviour on a GameObject (trigger contacts).</summary>
-		internal static void Send(GameObject go, string name, object arg)
+		internal static void Send(GameObject go, string name, params object[] args)
 		{
 			foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
 			{
-				if (!mb.destroyed && mb.life != null && mb.life.awoken && mb.enabled && go.activeInHierarchy) Call(mb, name, arg);
+				if (!mb.destroyed && mb.life != null && mb.life.awoken && mb.enabled && go.activeInHierarchy) Call(mb, name, args);
+			}
+		}
+
+		/// <summary>The rendering step: OnBecameVisible / OnBecameInvisible when a renderer starts or stops being
+		/// seen (enabled, active and isVisible, the host's setting).</summary>
+		static void Render()
+		{
+			foreach (Renderer r in Find<Renderer>(true))
+			{
+				bool seen = r.enabled && r.isVisible && r.gameObject.activeInHierarchy;
+				if (seen == r.seen) continue;
+				r.seen = seen;
+				Send(r.gameObject, seen ? "OnBecameVisible" : "OnBecameInvisible");
 			}
 		}
 

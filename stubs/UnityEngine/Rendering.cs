@@ -94,6 +94,7 @@ namespace UnityEngine
 		public Material material { get => sharedMaterial; set => sharedMaterial = value; }
 		/// <summary>Host setting: whether some camera sees it.</summary>
 		public bool isVisible { get; set; } = true;
+		internal bool seen;
 		public Rendering.LightProbeUsage lightProbeUsage { get; set; }
 		public Rendering.ReflectionProbeUsage reflectionProbeUsage { get; set; }
 		public bool receiveShadows { get; set; } = true;
