@@ -24,3 +24,71 @@ public class PurchaseRules
 		Assert.DoesNotContain("SNOW_LANDLocker (inactive)", session.Output);
 	}
 }
+
+public class StoreRules : InProcess
+{
+	[Fact]
+	public void BuyingBeforeTheStoreIsListedGoesBackToTheMenuWithTheFailMessage()
+	{
+		ResetStatics(typeof(InAppPurchaseManagerDaydream));
+		GameController controller = Controller();
+		var states = new UnityEngine.GameObject("States");
+		controller.StateMachine = states.AddComponent<StateMachine>();
+		controller.StateMachine.SetFirstState(states.AddComponent<LimboState>());
+		var menu = new UnityEngine.GameObject("Menu");
+		menu.SetActive(false);
+		controller.MenuState = menu.AddComponent<MenuState>();
+
+		new UnityEngine.GameObject("Store").AddComponent<InAppPurchaseManagerDaydream>().InitiatePurchase("SNOW_LAND");
+
+		Assert.Equal("FAIL! Not initialized. Product SKU 'SNOW_LAND'.", controller.MessageToShowOnMenuEnter);
+		Assert.True(controller.StateMachine.IsInTransition);
+	}
+}
+
+public class MenuRules
+{
+	[Fact]
+	public void TheOwnedUltimatePackUnlocksEveryRideItHoldsAndShowsAlreadyBought()
+	{
+		var session = new Session();
+		session.Run(new[] { Session.Boot, "click ULTIMATE_PACK", "wait 1", "click BuyDownload", "wait 6", "click ULTIMATE_PACK", "wait 1", "show CartStage", "show SNOW_LAND", "show ChooserButtons" }, paid: true);
+		Assert.Contains("text=\"Already bought\"", session.Line("DiscountText", "wait 6"));
+		Assert.Contains("SNOW_LANDLocker (inactive)", session.Output);
+		Assert.Contains("BuyDownload (inactive)", session.After("show ChooserButtons"));
+	}
+
+	[Fact]
+	public void TheRightArrowWrapsFromTheLastCartToTheFirst()
+	{
+		var s = Session.Start(Session.Boot, "click Singleplayer", "wait 1", "click RightArrow", "click RightArrow", "click RightArrow", "click RightArrow", "show CartSpawnPoint", "click RightArrow", "show CartSpawnPoint");
+		string last = s.Output.Substring(s.Output.LastIndexOf("> show CartSpawnPoint"));
+		Assert.Contains("SleighMenu(Clone)", s.After("show CartSpawnPoint").Replace(last, ""));
+		Assert.Contains("RockFallsCartMenu(Clone)", last);
+	}
+
+	[Fact]
+	public void SavingAPhotoAsksForTheStoragePermissionAndExplainsWhyAfterARefusal()
+	{
+		string[] save = { Session.Boot, "click AlbumButton", "wait 3", "over PrincipalPhoto", "click SaveToGallery", "wait 6", "click SaveToGallery", "wait 1" };
+		var denied = Photos(1).Run(save, new[] { "--storage", "denied" });
+		Assert.Contains("[MessageText] Permission denied: the photo was not saved\n", denied.Output);
+		Assert.Contains("[MessageText] The game needs storage permission to save your photos", denied.Output);
+		var asked = Photos(1).Run(save, new[] { "--storage", "ask" });
+		Assert.Contains("[MessageText] Permission granted: save the photo again", asked.Output);
+		var none = Photos(0).Run(new[] { Session.Boot, "click AlbumButton", "wait 3", "show NoPhotosPanel" });
+		Assert.DoesNotContain("inactive", none.Line("NoPhotosPanel"));
+	}
+
+	static Session Photos(int count)
+	{
+		var session = new Session();
+		foreach (string size in new[] { "bigphotos", "smallphotos" })
+		{
+			string folder = System.IO.Path.Combine(session.Data, "epic-roller-coasters", size);
+			System.IO.Directory.CreateDirectory(folder);
+			for (int i = 1; i <= count; i++) System.IO.File.WriteAllBytes(System.IO.Path.Combine(folder, "screen_" + i + ".png"), new byte[0]);
+		}
+		return session;
+	}
+}
