@@ -149,6 +149,17 @@ public sealed class Host
 		for (int i = 0, n = (int)Math.Round(seconds / Engine.FrameTime); i < n && !Application.quitting; i++) Step();
 	}
 
+	/// <summary>Runs frames until the menu is shown and settled (two minutes at most).</summary>
+	void BootToMenu()
+	{
+		for (int i = 0; i < 120 * 60 && !Application.quitting; i++)
+		{
+			if (State == GameStateEnum.MENU && !IController<GameController>.Instance.StateMachine.IsInTransition) break;
+			Step();
+		}
+		Wait(1f);
+	}
+
 	/// <summary>Runs one command; false once the game or the user quits.</summary>
 	public bool Execute(string line)
 	{
@@ -159,6 +170,7 @@ public sealed class Host
 			switch (words[0])
 			{
 				case "wait": Wait(Float(words[1])); break;
+				case "boot": BootToMenu(); break;
 				case "over": Item(words[1]).OnPointerEnter(new PointerEventData()); break;
 				case "out": Item(words[1]).OnPointerExit(new PointerEventData()); break;
 				case "click": Item(words[1]).OnPointerClick(new PointerEventData()); break;

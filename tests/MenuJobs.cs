@@ -152,7 +152,7 @@ public class MenuJobsMore
 	[Fact]
 	public void MessagesTipsTutorialsAndTheAboutPanelAreShownTranslatedAndClosedOnTime()
 	{
-		var s = new Session().Run(new[] { Session.Boot, "show MessageText", "over About", "show Site", "out About", "show Site",
+		var s = new Session().Run(new[] { Session.Boot, "wait 3", "show MessageText", "over About", "show Site", "out About", "show Site",
 			"click Singleplayer", "wait 1", "click BuyDownload", "wait 1.5", "show LoadingTip", "wait 8", "show ControllerTipOne" }, new[] { "--offline", "--language", "Spanish" });
 		Assert.Contains("[MessageText] Sin conexión a internet. Conéctate para ver todas las montañas.", s.Output);
 		Assert.DoesNotContain("text=", s.Line("MessageText", "show MessageText"));

@@ -11,7 +11,7 @@ using Xunit;
 /// </summary>
 public sealed class Session
 {
-	public const string Boot = "wait 20";
+	public const string Boot = "boot";
 
 	public string Output { get; private set; }
 	public string Errors { get; private set; }
