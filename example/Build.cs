@@ -17,6 +17,18 @@ public static class Build
 		return go;
 	}
 
+	/// <summary>An object at a world position.</summary>
+	public static GameObject Place(string name, GameObject parent, Vector3 position, bool active = true)
+	{
+		GameObject go = Object(name, parent, active: active);
+		go.transform.position = position;
+		return go;
+	}
+
+	/// <summary>A visible model with a material of its name.</summary>
+	public static MeshRenderer Model(string name, GameObject parent, float x = 0, float y = 0, float z = 0) =>
+		Object(name, parent, x, y, z).Add<MeshRenderer>(r => r.sharedMaterial = Asset<Material>(name));
+
 	public static T Add<T>(this GameObject go, Action<T> set = null) where T : Component
 	{
 		T c = go.AddComponent<T>();

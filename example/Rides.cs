@@ -37,6 +37,13 @@ public static class Rides
 			return last.GetPoint(last.Length);
 		}
 
+		/// <summary>A point beside the course: this far along it, to its right (negative: left) and above it.</summary>
+		public Vector3 Beside(float metres, float side, float height = 0f)
+		{
+			Vector3 along = (At(metres + 1f) - At(metres)).normalized;
+			return At(metres) + Vector3.Cross(Vector3.up, along).normalized * side + Vector3.up * height;
+		}
+
 		/// <summary>A trigger box on the course, this far along it.</summary>
 		public GameObject TriggerAt(string name, float metres, float size = 6f, GameObject parent = null)
 		{
@@ -208,7 +215,7 @@ public static class Rides
 
 		GameObject enemy = Build.Object("Enemy", ride.Root);
 		enemy.tag = "Enemy";
-		enemy.transform.position = ride.At(600f) + new Vector3(0, 1, 0) + Vector3.Cross(Vector3.up, (ride.At(601f) - ride.At(600f)).normalized) * 8f;
+		enemy.transform.position = ride.Beside(600f, 8f, 1f);
 		enemy.Add<BoxCollider>(b => b.size = new Vector3(2, 2, 2));
 	}
 

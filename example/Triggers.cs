@@ -25,30 +25,13 @@ public static class Triggers
 				break;
 			case "HALLOWEEN":
 				Storm(ride, "HalloweenStorm");
-				Lamp("PumpkinLamp", Scenery("PumpkinPost", ride.Root, Beside(ride, 20f, 4f)), 0.2f, 1.5f);
+				Lamp("PumpkinLamp", Build.Place("PumpkinPost", ride.Root, ride.Beside(20f, 4f)), 0.2f, 1.5f);
 				GameObject thunder = ride.TriggerAt("HalloweenThunder", 142f);
 				thunder.Add<AudioSource>(a => a.clip = Build.Clip("thunder", 3f));
 				thunder.Add<TriggerSound>(t => t.Blink = true);
 				break;
 		}
 	}
-
-	/// <summary>A point beside the course: this far along it, to its right (negative: left) and above it.</summary>
-	static Vector3 Beside(Rides.Ride ride, float metres, float side, float height = 0f)
-	{
-		Vector3 along = (ride.At(metres + 1f) - ride.At(metres)).normalized;
-		return ride.At(metres) + Vector3.Cross(Vector3.up, along).normalized * side + Vector3.up * height;
-	}
-
-	static GameObject Scenery(string name, GameObject parent, Vector3 position)
-	{
-		GameObject go = Build.Object(name, parent);
-		go.transform.position = position;
-		return go;
-	}
-
-	static MeshRenderer Model(string name, GameObject parent, float x = 0, float y = 0, float z = 0) =>
-		Build.Object(name, parent, x, y, z).Add<MeshRenderer>(r => r.sharedMaterial = Build.Asset<Material>(name));
 
 	/// <summary>Music and sounds: the station music starts, a rock slide rumbles (with a flash and loose rocks),
 	/// the music changes to the valley's and is hushed by the waterfall.</summary>
@@ -66,13 +49,13 @@ public static class Triggers
 		rumble.Add<AudioSource>(a => a.clip = Build.Clip("rockfall", 4f));
 		for (int i = 1; i <= 3; i++)
 		{
-			GameObject rock = Scenery("FallingRock" + i, rumble, Beside(ride, 140f + i * 4f, -9f, 14f));
+			GameObject rock = Build.Place("FallingRock" + i, rumble, ride.Beside(140f + i * 4f, -9f, 14f));
 			rock.Add<MeshRenderer>();
 			rock.Add<Rigidbody>(r => r.isKinematic = true);
 		}
 		rumble.Add<TriggerSound>(t => t.Blink = true);
 
-		AudioSource valley = Scenery("ValleyMusic", ride.Root, ride.At(300f)).Add<AudioSource>(a =>
+		AudioSource valley = Build.Place("ValleyMusic", ride.Root, ride.At(300f)).Add<AudioSource>(a =>
 		{
 			a.clip = Build.Clip("valley-music", 90f);
 			a.loop = true;
@@ -84,7 +67,7 @@ public static class Triggers
 			t.fadeTime = 2f;
 		});
 
-		Scenery("Waterfall", ride.Root, Beside(ride, 340f, 25f, 10f)).Add<AudioSource>(a =>
+		Build.Place("Waterfall", ride.Root, ride.Beside(340f, 25f, 10f)).Add<AudioSource>(a =>
 		{
 			a.clip = Build.Clip("waterfall", 30f);
 			a.loop = true;
@@ -101,15 +84,15 @@ public static class Triggers
 	/// render scale change along the course; a boulder goes, a timeline plays.</summary>
 	static void Optimizations(Rides.Ride ride)
 	{
-		GameObject stationBuilding = Scenery("StationBuilding", ride.Root, Beside(ride, 15f, -8f));
-		Model("StationRoof", stationBuilding, 0, 4, 0);
+		GameObject stationBuilding = Build.Place("StationBuilding", ride.Root, ride.Beside(15f, -8f));
+		Build.Model("StationRoof", stationBuilding, 0, 4, 0);
 		ride.TriggerAt("StationHide", 90f).Add<TriggerObject>(t =>
 		{
 			t.Object = stationBuilding;
 			t.DeactivateImmediate = true;
 		});
 
-		GameObject walls = Scenery("CanyonWalls", ride.Root, Beside(ride, 150f, 18f));
+		GameObject walls = Build.Place("CanyonWalls", ride.Root, ride.Beside(150f, 18f));
 		for (int i = 1; i <= 2; i++)
 		{
 			GameObject wall = Build.Object("CanyonWall" + i, walls, 0, 0, i * 25f);
@@ -117,7 +100,7 @@ public static class Triggers
 			var lods = new LOD[heights.Length];
 			for (int k = 0; k < lods.Length; k++)
 			{
-				lods[k] = new LOD(heights[k], new Renderer[] { Model("CanyonWall" + i + "Level" + k, wall) });
+				lods[k] = new LOD(heights[k], new Renderer[] { Build.Model("CanyonWall" + i + "Level" + k, wall) });
 			}
 			wall.Add<LODGroup>(g => g.SetLODs(lods));
 		}
@@ -127,7 +110,7 @@ public static class Triggers
 			t.indexToForce = 0;
 		});
 
-		GameObject timeline = Scenery("RockSlideTimeline", ride.Root, Beside(ride, 160f, -12f));
+		GameObject timeline = Build.Place("RockSlideTimeline", ride.Root, ride.Beside(160f, -12f));
 		var boulderTrack = Build.Asset<PlayableAsset>("BoulderTrack");
 		var debrisTrack = Build.Asset<PlayableAsset>("DebrisTrack");
 		var slide = Build.Asset<PlayableAsset>("RockSlide");
@@ -135,13 +118,13 @@ public static class Triggers
 		slide.Bindings.Add(new PlayableBinding { sourceObject = debrisTrack });
 		GameObject boulder = Build.Object("SlideBoulder", timeline, 0, 20, 0);
 		boulder.Add<Animator>();
-		Renderer near = Model("SlideBoulderNear", boulder);
-		Renderer far = Model("SlideBoulderFar", boulder);
+		Renderer near = Build.Model("SlideBoulderNear", boulder);
+		Renderer far = Build.Model("SlideBoulderFar", boulder);
 		boulder.Add<LODGroup>(g => g.SetLODs(new[] { new LOD(0.3f, new[] { near }), new LOD(0.05f, new[] { far }) }));
 		GameObject debris = Build.Object("SlideDebris", timeline, 0, 15, 5);
 		debris.Add<Animator>();
-		Model("SlideDebrisSmall", debris);
-		Model("SlideDebrisLarge", debris);
+		Build.Model("SlideDebrisSmall", debris);
+		Build.Model("SlideDebrisLarge", debris);
 		PlayableDirector director = timeline.Add<PlayableDirector>(d =>
 		{
 			d.playableAsset = slide;
@@ -169,20 +152,20 @@ public static class Triggers
 		});
 		ride.TriggerAt("CanyonRenderScale", 172f).Add<TriggerRenderScale>(t => t.Scale = 0.9f);
 
-		GameObject boulderOnTrack = Scenery("BoulderOnTrack", ride.Root, Beside(ride, 190f, 3f, 1f));
+		GameObject boulderOnTrack = Build.Place("BoulderOnTrack", ride.Root, ride.Beside(190f, 3f, 1f));
 		boulderOnTrack.Add<MeshRenderer>();
 		ride.TriggerAt("BoulderSmash", 185f).Add<TriggerDestroy>(t => t.Object = boulderOnTrack);
 
-		GameObject birds = Scenery("Birds", ride.Root, Beside(ride, 215f, -20f, 25f));
-		for (int i = 1; i <= 3; i++) Model("Bird" + i, birds, i * 2f, 0, 0);
+		GameObject birds = Build.Place("Birds", ride.Root, ride.Beside(215f, -20f, 25f));
+		for (int i = 1; i <= 3; i++) Build.Model("Bird" + i, birds, i * 2f, 0, 0);
 		ride.TriggerAt("BirdsShow", 205f).Add<TriggerObject>(t =>
 		{
 			t.Object = birds;
 			t.ActivateImmediate = true;
 		});
 
-		GameObject houses = Scenery("ValleyHouses", ride.Root, Beside(ride, 330f, -60f));
-		for (int i = 1; i <= 3; i++) Model("ValleyHouse" + i, houses, i * 15f, 0, 0);
+		GameObject houses = Build.Place("ValleyHouses", ride.Root, ride.Beside(330f, -60f));
+		for (int i = 1; i <= 3; i++) Build.Model("ValleyHouse" + i, houses, i * 15f, 0, 0);
 		ride.TriggerAt("ValleyHousesShow", 222f).Add<TriggerRenderer>(t =>
 		{
 			t.RenderTransform = houses.transform;
@@ -190,7 +173,7 @@ public static class Triggers
 		});
 		ride.TriggerAt("ValleyHousesHide", 430f).Add<TriggerRenderer>(t => t.RenderTransform = houses.transform);
 
-		GameObject tunnel = Scenery("Tunnel", ride.Root, ride.At(660f));
+		GameObject tunnel = Build.Place("Tunnel", ride.Root, ride.At(660f));
 		GameObject pebbles = Build.Object("TunnelPebbles", tunnel);
 		pebbles.layer = LayerMask.NameToLayer("SmallObjects");
 		pebbles.Add<MeshRenderer>();
@@ -211,7 +194,7 @@ public static class Triggers
 		ride.TriggerAt("TunnelExitLayers", 700f).Add<TriggerLayer>(t => t.LayersToAdd = LayerMask.GetMask("SmallObjects", "Particles"));
 		ride.TriggerAt("StationRenderScale", Rides.Final - 12f).Add<TriggerRenderScale>(t => t.Scale = 1f);
 
-		GameObject spout = Scenery("GeyserSpout", ride.Root, Beside(ride, 560f, 10f));
+		GameObject spout = Build.Place("GeyserSpout", ride.Root, ride.Beside(560f, 10f));
 		Animator spoutAnimator = spout.Add<Animator>();
 		ParticleSystem steam = spout.Add<ParticleSystem>();
 		AudioSource hiss = spout.Add<AudioSource>(a => a.clip = Build.Clip("geyser", 3f));
@@ -266,20 +249,20 @@ public static class Triggers
 	/// that follows the view, and a follower of the cart.</summary>
 	static void Helpers(Rides.Ride ride)
 	{
-		GameObject spectators = Scenery("Spectators", ride.Root, Beside(ride, 15f, 6f));
+		GameObject spectators = Build.Place("Spectators", ride.Root, ride.Beside(15f, 6f));
 		for (int i = 1; i <= 4; i++) Build.Object("Spectator" + i, spectators, i * 0.8f, 0, 0).Add<SkinnedMeshRenderer>();
 		spectators.Add<MB3_MeshBaker>();
 		spectators.Add<CharactersMeshBaker>();
 
-		GameObject watchman = Scenery("Watchman", ride.Root, Beside(ride, 280f, 12f));
-		Model("WatchmanBody", watchman);
+		GameObject watchman = Build.Place("Watchman", ride.Root, ride.Beside(280f, 12f));
+		Build.Model("WatchmanBody", watchman);
 		GameObject head = Build.Object("WatchmanHead", watchman, 0, 1.7f, 0);
-		Model("WatchmanFace", head);
+		Build.Model("WatchmanFace", head);
 		ride.TriggerAt("WatchmanZone", 280f, 30f).Add<LooktAt>(l => l.lookingFrom = head.transform);
 
-		GameObject crane = Scenery("MineCrane", ride.Root, Beside(ride, 380f, -12f, 8f));
+		GameObject crane = Build.Place("MineCrane", ride.Root, ride.Beside(380f, -12f, 8f));
 		crane.Add<LooktAt>(l => l.DoOnUpdate = true);
-		Model("MineCraneArm", crane, 0, 0, 3f);
+		Build.Model("MineCraneArm", crane, 0, 0, 3f);
 		GameObject elevator = Build.Object("MineElevator", crane, 0, -3f, 6f);
 		elevator.Add<MeshRenderer>();
 		elevator.Add<ElevatorFixed>();
@@ -328,7 +311,7 @@ public static class Triggers
 	/// object that joins them into one LOD group a piece when Run is ticked.</summary>
 	static void Terrains(Rides.Ride ride)
 	{
-		GameObject terrains = Scenery("Terrains", ride.Root, Beside(ride, 600f, 80f));
+		GameObject terrains = Build.Place("Terrains", ride.Root, ride.Beside(600f, 80f));
 		string[] details = { "High", "Medium", "Low" };
 		var sources = new GameObject[details.Length];
 		for (int k = 0; k < details.Length; k++)
@@ -336,7 +319,7 @@ public static class Triggers
 			sources[k] = Build.Object("Terrain" + details[k], terrains);
 			foreach (string piece in new[] { "NorthRidge", "SouthRidge", "RiverBank" })
 			{
-				Model(piece, sources[k]);
+				Build.Model(piece, sources[k]);
 			}
 		}
 		terrains.Add<JoinTerrainsLODs>(j => j.terrains = sources);

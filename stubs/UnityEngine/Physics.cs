@@ -155,7 +155,7 @@ namespace UnityEngine
 				if (near > far) return false;
 			}
 			t = near;
-			return true;
+			return near > 0;
 		}
 
 		internal static void Reset() => contacts.Clear();
