@@ -27,7 +27,6 @@ namespace GooglePlayGames
 		public static readonly Dictionary<string, Dictionary<string, long>> Boards = new Dictionary<string, Dictionary<string, long>>();
 		/// <summary>Achievement id, then percent completed.</summary>
 		public static readonly Dictionary<string, double> Progress = new Dictionary<string, double>();
-		public static int AchievementsUIShown;
 
 		public static bool DebugLogEnabled;
 		public static PlayGamesPlatform Instance { get; } = new PlayGamesPlatform();
@@ -137,7 +136,6 @@ namespace GooglePlayGames
 
 		public void ShowAchievementsUI()
 		{
-			AchievementsUIShown++;
 			Console.WriteLine("[play games] achievements shown");
 		}
 	}

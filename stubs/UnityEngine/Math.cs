@@ -28,7 +28,6 @@ namespace UnityEngine
 		public static Vector3 up => new Vector3(0, 1, 0);
 		public static Vector3 down => new Vector3(0, -1, 0);
 		public static Vector3 forward => new Vector3(0, 0, 1);
-		public static Vector3 back => new Vector3(0, 0, -1);
 		public static Vector3 right => new Vector3(1, 0, 0);
 		public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
 		public float sqrMagnitude => x * x + y * y + z * z;
@@ -131,11 +130,9 @@ namespace UnityEngine
 		public static float Min(params float[] values) => values.Min();
 		public static float Abs(float a) => Math.Abs(a);
 		public static float Sign(float a) => a >= 0 ? 1f : -1f;
-		public static float Sqrt(float a) => (float)Math.Sqrt(a);
 		public static float Tan(float a) => (float)Math.Tan(a);
 		public static int RoundToInt(float a) => (int)Math.Round(a, MidpointRounding.ToEven);
 		public static int CeilToInt(float a) => (int)Math.Ceiling(a);
-		public static float MoveTowards(float current, float target, float maxDelta) => Math.Abs(target - current) <= maxDelta ? target : current + Math.Sign(target - current) * maxDelta;
 	}
 
 	[Serializable]
@@ -145,7 +142,6 @@ namespace UnityEngine
 		public Color(float r, float g, float b, float a = 1f) { this.r = r; this.g = g; this.b = b; this.a = a; }
 		public static Color black => new Color(0, 0, 0, 1);
 		public static Color white => new Color(1, 1, 1, 1);
-		public static Color clear => new Color(0, 0, 0, 0);
 		public static Color Lerp(Color x, Color y, float t)
 		{
 			t = Mathf.Clamp01(t);
@@ -165,14 +161,12 @@ namespace UnityEngine
 		public float yMax { get => y + height; set => height = value - y; }
 	}
 
-	/// <summary>Seeded for deterministic runs; the host may reseed it.</summary>
+	/// <summary>Seeded, so that runs repeat.</summary>
 	public static class Random
 	{
 		static System.Random random = new System.Random(1);
-		public static void InitState(int seed) { random = new System.Random(seed); }
 		public static float Range(float min, float max) => min + (float)random.NextDouble() * (max - min);
 		public static int Range(int min, int max) => max > min ? random.Next(min, max) : min;
-		public static float value => (float)random.NextDouble();
 	}
 
 	[Serializable]

@@ -61,7 +61,6 @@ namespace UnityEngine
 		public float progress => frames == 0 ? 1f : Mathf.Clamp01((Time.frameCount - startFrame) / (float)frames);
 		public bool isDone { get { if (progress >= 1f) Resolve(); return resolved; } }
 		public string error { get { Resolve(); return error_; } }
-		public byte[] bytes { get { Resolve(); return data; } }
 
 		public AssetBundle assetBundle
 		{

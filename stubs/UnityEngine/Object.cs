@@ -157,7 +157,6 @@ namespace UnityEngine
 				Engine.EnabledChanged(this);
 			}
 		}
-		public bool isActiveAndEnabled => enabled_ && go.activeInHierarchy;
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -169,7 +168,6 @@ namespace UnityEngine
 		public void StopAllCoroutines() => Engine.StopAllCoroutines(this);
 		public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time);
 		public void CancelInvoke() => Engine.CancelInvoke(this);
-		public static void print(object message) => Debug.Log(message);
 	}
 
 	public class Transform : Component, IEnumerable
@@ -184,7 +182,6 @@ namespace UnityEngine
 		public Transform parent { get => parent_; set => SetParent(value, true); }
 		public Transform root => parent_ == null ? this : parent_.root;
 		public int childCount => children.Count;
-		public Transform GetChild(int index) => children[index];
 		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
 		public void SetParent(Transform p) => SetParent(p, true);
@@ -237,7 +234,6 @@ namespace UnityEngine
 			Vector3 s = lossyScale;
 			return new Vector3(local.x / s.x, local.y / s.y, local.z / s.z);
 		}
-		public Vector3 TransformDirection(Vector3 d) => rotation * d;
 		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
 		public void LookAt(Transform target) => LookAt(target.position);

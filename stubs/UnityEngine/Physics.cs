@@ -172,7 +172,6 @@ namespace UnityEngine.SceneManagement
 		internal Scene(Engine.SceneData data) { this.data = data; }
 		public string name => data?.name;
 		public int handle => data?.handle ?? 0;
-		public bool isLoaded => data != null && data.loaded;
 		public GameObject[] GetRootGameObjects()
 		{
 			Engine.SceneData scene = data;

@@ -64,7 +64,6 @@ namespace UnityEngine
 		public int renderQueue { get; set; } = 2000;
 		public float GetFloat(string property) => floats.TryGetValue(property, out float v) ? v : 0f;
 		public void SetFloat(string property, float value) => floats[property] = value;
-		public Color GetColor(string property) => colors.TryGetValue(property, out Color c) ? c : Color.white;
 		public void SetColor(string property, Color value) => colors[property] = value;
 		public bool SetPass(int pass) => true;
 	}

@@ -93,7 +93,6 @@ namespace UnityEngine
 		public static float GetFloat(string key, float defaultValue = 0f) =>
 			Values.TryGetValue(key, out string v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : defaultValue;
 		public static void SetFloat(string key, float value) => Set(key, value.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
-		public static bool HasKey(string key) => Values.ContainsKey(key);
 		public static void DeleteKey(string key)
 		{
 			if (Values.Remove(key)) Save();
@@ -153,7 +152,6 @@ namespace UnityEngine
 		public static void LogWarning(object message) => Write("warning", message);
 		public static void LogError(object message) => Write("error", message);
 		public static void LogErrorFormat(string format, params object[] args) => Write("error", string.Format(format, args));
-		public static void LogException(Exception e) => Engine.Report(e);
 		public static void DrawRay(Vector3 start, Vector3 dir) { }
 	}
 
@@ -258,8 +256,6 @@ namespace UnityEngine
 		public static bool GetButton(string name) => thisFrame.Contains(name);
 		public static bool GetButtonDown(string name) => thisFrame.Contains(name) && !lastFrame.Contains(name);
 		public static bool GetButtonUp(string name) => !thisFrame.Contains(name) && lastFrame.Contains(name);
-		public static bool GetKey(KeyCode key) => GetButton("key:" + key);
-		public static bool GetKeyDown(KeyCode key) => GetButtonDown("key:" + key);
 		public static bool GetKeyUp(KeyCode key) => GetButtonUp("key:" + key);
 
 		public static int touchCount => touches.Length;
