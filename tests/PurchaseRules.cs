@@ -92,3 +92,32 @@ public class MenuRules
 		return session;
 	}
 }
+
+public class ErrorRules
+{
+	[Fact]
+	public void WithoutInternetOrBundleBuyingAndDownloadingSayToConnect()
+	{
+		var offline = new Session().Run(new[] { Session.Boot, "wait 3", "click SNOW_LAND", "wait 1", "click BuyDownload", "wait 6" }, new[] { "--offline" });
+		Assert.Contains("[state] BUYING\n[state] MENU\n[MessageText] Connect to the internet and try again.", offline.Output);
+		var missing = new Session().Run(new[] { Session.Boot, "click ARMAGEDDON", "wait 1", "click BuyDownload", "wait 3" }, new[] { "--cdn", Path.GetTempPath() });
+		Assert.Contains("[MessageText] Connect to the internet and try again.", missing.Output);
+	}
+
+	[Fact]
+	public void TheLeaderboardSaysWhyItHasNoScores()
+	{
+		string Message(params string[] options) => new Session().Run(new[] { Session.Boot, "click SNOW_LAND", "wait 1", "show MenuLeaderboardMessageText" }, options).Line("MenuLeaderboardMessageText");
+		Assert.Contains("No data available", Message());
+		Assert.Contains("Install Google Play Games", Message("--account", "not-installed"));
+		Assert.Contains("Sign in to Google Play Games", Message("--account", "signed-out"));
+		Assert.Contains("No internet connection.", Message("--offline"));
+	}
+
+	[Fact]
+	public void WithoutPlayGamesTheButtonOpensItsStorePage()
+	{
+		var s = new Session().Run(new[] { Session.Boot, "click PlayGamesButton", "wait 8" }, new[] { "--account", "not-installed", "--device", "cardboard" });
+		Assert.Contains("[Canvas2DMessage] Take the phone out of the headset to install Google Play Games\n[app] open url https://play.google.com/store/apps/details?id=com.google.android.play.games\n[state] MENU", s.Output);
+	}
+}
