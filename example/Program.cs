@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 
 /// <summary>
 /// The start: a console program that does Unity's part for the game (see Host). Options set the device
@@ -30,6 +31,10 @@ public static class Program
 		{
 			Console.WriteLine("> " + line);
 			if (!host.Execute(line)) break;
+		}
+		if (options.Data == null && Directory.Exists(UnityEngine.Application.persistentDataPath))
+		{
+			Directory.Delete(UnityEngine.Application.persistentDataPath, true);
 		}
 		return 0;
 	}

@@ -7,7 +7,7 @@ using Xunit;
 
 /// <summary>
 /// Runs the example, the game's start, in its own process as a user would: options, then commands on
-/// standard input. Each session has its own data folder unless the test gives one.
+/// standard input. Each session has its own data folder, removed when the tests end.
 /// </summary>
 public sealed class Session
 {
@@ -17,9 +17,20 @@ public sealed class Session
 	public string Errors { get; private set; }
 	public readonly string Data;
 
-	public Session(string data = null)
+	static readonly System.Collections.Concurrent.ConcurrentBag<string> folders = new System.Collections.Concurrent.ConcurrentBag<string>();
+
+	static Session()
 	{
-		Data = data ?? Path.Combine(Path.GetTempPath(), "coaster-test-" + Guid.NewGuid().ToString("N"));
+		AppDomain.CurrentDomain.ProcessExit += (sender, e) =>
+		{
+			foreach (string folder in folders.Where(Directory.Exists)) Directory.Delete(folder, true);
+		};
+	}
+
+	public Session()
+	{
+		Data = Path.Combine(Path.GetTempPath(), "coaster-test-" + Guid.NewGuid().ToString("N"));
+		folders.Add(Data);
 	}
 
 	/// <summary>Runs the commands; with paid set, the billing stand-in is switched to paid first (StartupHook).</summary>
