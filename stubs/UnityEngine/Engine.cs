@@ -104,12 +104,6 @@ namespace UnityEngine
 			RunDestroys();
 		}
 
-		/// <summary>Runs frames for this many unscaled seconds, or until the game quits.</summary>
-		public static void Run(float seconds)
-		{
-			for (int i = 0, n = (int)Math.Round(seconds / FrameTime); i < n && !Application.quitting; i++) Step();
-		}
-
 		/// <summary>Like a fresh start of the player: every object, scene, coroutine and timer is gone.</summary>
 		public static void Reset()
 		{

@@ -39,8 +39,6 @@ namespace UnityEngine
 			quitting = true;
 			Console.WriteLine("[app] quit");
 		}
-
-		internal static void Restart() { quitting = false; OpenedUrls.Clear(); }
 	}
 
 	public static class PlayerPrefs
