@@ -134,9 +134,10 @@ public sealed class Host
 			lastState = state;
 			output.WriteLine("[state] " + state);
 		}
+		Text[] texts = UnityEngine.Object.FindObjectsOfType<Text>();
 		foreach (string name in WatchedTexts)
 		{
-			Text text = UnityEngine.Object.FindObjectsOfType<Text>().FirstOrDefault(t => t.name == name);
+			Text text = texts.FirstOrDefault(t => t.name == name);
 			string value = text != null ? text.text : "";
 			if (lastTexts.TryGetValue(name, out string last) && last == value) continue;
 			lastTexts[name] = value;

@@ -530,7 +530,7 @@ namespace UnityEngine
 			GameObject source = original as GameObject ?? (original as Component)?.gameObject;
 			if (source == null)
 			{
-				var copy = (Object)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(original, null);
+				var copy = (Object)MemberwiseClone.Invoke(original, null);
 				copy.NewInstanceId();
 				copy.name = original.name + "(Clone)";
 				return copy;
@@ -578,6 +578,8 @@ namespace UnityEngine
 			}
 			return go;
 		}
+
+		static readonly MethodInfo MemberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
 
 		static bool IsStub(Type t) => t.Assembly == typeof(Engine).Assembly;
 
@@ -628,7 +630,7 @@ namespace UnityEngine
 			}
 			Type type = v.GetType();
 			if (type.IsPrimitive || type.IsEnum || !type.IsSerializable && !type.IsValueType) return v;
-			object clone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(v, null);
+			object clone = MemberwiseClone.Invoke(v, null);
 			foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 			{
 				if (!f.FieldType.IsPrimitive) f.SetValue(clone, CloneValue(f.GetValue(v), map));
