@@ -28,6 +28,9 @@ public class LoadedState : GameState {
             if (IController<GameController>.Instance.CurrentSKUToBuy == "ROCK_FALLS" && !IController<GameController>.Instance.IsSimulationCartOriginal) {
                 IController<AchievementController>.Instance.GoToRockFallsWithDifferentCar();
             }
+            if (IController<GameController>.Instance.CoasterType == CoasterType.ARCADE) {
+                IController<AchievementController>.Instance.GoArcadeMode();
+            }
         } else {
             UnityEngine.Debug.Log("[ACHIEVEMENTS] LoadedState AchievementController.Instance IS null");
         }

@@ -472,11 +472,11 @@ public class PhotoAlbumManager : IController<PhotoAlbumManager> {
         File.Delete(photosFilesName[SelectedImageIndex]);
         File.Delete(photosFilesName[SelectedImageIndex].Replace(PictureTaker.GetImagesBigPath(), PictureTaker.GetImagesSmallPath()));
         DestroyAllPhotos();
-        ConfigPhotoAlbum(pagination.GetCurrentPage());
+        if (SelectedImageIndex > 0) {
+            SelectedImageIndex--;
+        }
+        ConfigPhotoAlbum(SelectedImageIndex / NUMBER_OF_ITEMS_PER_PAGE);
         if (photosFilesName.Length > 0) {
-            if (SelectedImageIndex > 0) {
-                SelectedImageIndex--;
-            }
             ChangePrincipalPhoto();
             Photos[SelectedImageIndex % NUMBER_OF_ITEMS_PER_PAGE].Mask.enabled = true;
         }

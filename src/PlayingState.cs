@@ -13,6 +13,10 @@ public class PlayingState : GameState
 		Player player = IController<PlayerStarter>.Instance.Player;
 		player.Cart.StartTime = Time.time;
 		player.Playing = true;
+		if (IController<SantaClausConfig>.Instance)
+		{
+			IController<SantaClausConfig>.Instance.EnterPlay(player.Cart.StartTime);
+		}
 
 		yield return StartCoroutine(IController<GameController>.Instance.UIManager.EnterPlaying());
 	}

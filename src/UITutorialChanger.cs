@@ -25,23 +25,23 @@ public class UITutorialChanger : MonoBehaviour {
         GameController.Instance.UpdateTutorialEvent += new GameController.UpdateTutorialAction(UpdateTutorialEvent);
         if (OneObj)
         {
-            OneText = OneObj.GetComponentInChildren<Text>();
+            OneText = OneObj.GetComponentInChildren<Text>(true);
         }
         if (BackObj)
         {
-            BackText = BackObj.GetComponentInChildren<Text>();
+            BackText = BackObj.GetComponentInChildren<Text>(true);
         }
         if (TriggerObj)
         {
-            TriggerText = TriggerObj.GetComponentInChildren<Text>();
+            TriggerText = TriggerObj.GetComponentInChildren<Text>(true);
         }
         if (AppObj)
         {
-            AppText = AppObj.GetComponentInChildren<Text>();
+            AppText = AppObj.GetComponentInChildren<Text>(true);
         }
         if (One2Obj)
         {
-            One2Text = One2Obj.GetComponentInChildren<Text>();
+            One2Text = One2Obj.GetComponentInChildren<Text>(true);
         }
         UpdateTutorialEvent(string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
     }

@@ -137,13 +137,13 @@ public class MenuJobsMore
 	[Fact]
 	public void ThePhotoAlbumPagesSelectsDeletesAndSavesToTheGallery()
 	{
-		var session = WithPhotos(6);
-		var s = session.Run(new[] { Session.Boot, "click AlbumButton", "wait 3", "show AlbumRightHolder", "click AlbumRight", "wait 1", "show Photos",
-			"click DeletePhoto", "wait 1", "over PrincipalPhoto", "click SaveToGallery", "wait 1", "click AlbumBack", "wait 3" });
+		var session = WithPhotos(7);
+		var s = session.Run(new[] { Session.Boot, "click AlbumButton", "wait 3", "show AlbumRightHolder", "click AlbumRight", "wait 1", "click Photo",
+			"click DeletePhoto", "wait 1", "show Photos", "over PrincipalPhoto", "click SaveToGallery", "wait 1", "click AlbumBack", "wait 3" });
 		Assert.Contains("[state] PHOTO_ALBUM", s.Output);
 		Assert.DoesNotContain("inactive", s.Line("AlbumRightHolder"));
-		Assert.Single(Directory.GetFiles(Path.Combine(session.Data, "epic-roller-coasters", "bigphotos")), f => f.EndsWith("6.png"));
-		Assert.Equal(5, Directory.GetFiles(Path.Combine(session.Data, "epic-roller-coasters", "smallphotos")).Length);
+		Assert.Equal(6, Directory.GetFiles(Path.Combine(session.Data, "epic-roller-coasters", "bigphotos")).Length);
+		Assert.Equal(5, s.After("show Photos").Split("PhotoImage").Length - 1);
 		Assert.Contains("[MessageText] Photo saved in the gallery", s.Output);
 		Assert.Single(Directory.GetFiles(Path.Combine(session.Data, "Gallery")));
 		Assert.EndsWith("[state] MENU\n", s.Output);
@@ -152,14 +152,15 @@ public class MenuJobsMore
 	[Fact]
 	public void MessagesTipsTutorialsAndTheAboutPanelAreShownTranslatedAndClosedOnTime()
 	{
-		var s = new Session().Run(new[] { Session.Boot, "wait 3", "show MessageText", "over About", "show Site", "out About", "show Site",
+		var s = new Session().Run(new[] { Session.Boot, "show ControllerTipOneText", "wait 3", "show MessageText", "over About", "show Site", "out About", "show Site",
 			"click Singleplayer", "wait 1", "click BuyDownload", "wait 1.5", "show LoadingTip", "wait 8", "show ControllerTipOne" }, new[] { "--offline", "--language", "Spanish" });
+		Assert.Contains("text=\"Confirmar\"", s.Line("ControllerTipOneText"));
 		Assert.Contains("[MessageText] Sin conexión a internet. Conéctate para ver todas las montañas.", s.Output);
 		Assert.DoesNotContain("text=", s.Line("MessageText", "show MessageText"));
 		Assert.DoesNotContain("inactive", s.Line("Site", "over About"));
 		Assert.Contains("(inactive)", s.Line("Site", "out About"));
 		Assert.Matches("Mira alrededor|Cada carro", s.Line("LoadingTip"));
-		Assert.Contains("text=\"Empezar\"", s.Line("ControllerTipOneText"));
+		Assert.Contains("text=\"Empezar\"", s.Line("ControllerTipOneText", "wait 8"));
 	}
 
 	[Fact]

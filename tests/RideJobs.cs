@@ -50,7 +50,7 @@ public class RideJobs
 		Assert.Matches("CurrentTimeText text=\"00:(19|20)\\.\\d{3}\"", session.After("show ArcadeHUD"));
 		Assert.Matches("SpeedText text=\"1\\d\\d\"", session.After("show ArcadeHUD"));
 		Assert.Matches("\\[play games\\] score 4\\d{4} on board_rock_falls", session.Output);
-		Assert.Contains("[state] LOADING\n[state] LOADED", session.After("press app"));
+		Assert.Contains("[state] LOADING\n[play games] achievement YOUR_ACHIEVEMENT_ID_ARCADE_MODE 100%\n[state] LOADED", session.After("press app"));
 	}
 
 	[Fact]
@@ -65,7 +65,7 @@ public class RideJobs
 	public void RaceCollectablesAndUnlocksCountForTheAchievements()
 	{
 		var session = new Session();
-		session.Run(Then(RaceWon, "call Achievements AchievementControllerGooglePlay.GoArcadeMode"));
+		session.Run(RaceWon);
 		Assert.Contains("[play games] achievement YOUR_ACHIEVEMENT_ID_ROCK_FALLS_COLLECTABLES 100%", session.Output);
 		Assert.Contains("[play games] achievement YOUR_ACHIEVEMENT_ID_REACH_THE_LEADERBOARD 100%", session.Output);
 		Assert.Contains("[play games] achievement YOUR_ACHIEVEMENT_ID_WIN_100_TIMES 1%", session.Output);
@@ -120,7 +120,7 @@ public class RideJobs
 		var ride = Session.Start(Then(Ride, "press app", "wait 6"));
 		Assert.Contains("> press app\n> wait 6\n[state] MENU", ride.Output);
 		var race = Session.Start(Session.Boot, "click Race", "wait 1", "click BuyDownload", "wait 8", "click CheckpointPlay", "wait 1", "press app", "wait 10");
-		Assert.Contains("> press app\n> wait 10\n[state] LOADING\n[state] LOADED", race.Output);
+		Assert.Contains("> press app\n> wait 10\n[state] LOADING\n[play games] achievement YOUR_ACHIEVEMENT_ID_ARCADE_MODE 100%\n[state] LOADED", race.Output);
 	}
 }
 

@@ -48,13 +48,13 @@ public class ScenarioJobs
 	[Theory]
 	[InlineData("ROCK_FALLS", "SantaNormal", "happy-christmas")]
 	[InlineData("HALLOWEEN", "SantaZombie", "none")]
-	public void SantaWearsTheScenariosMaterialSingsItsSongAndActsOnTimeAfterEnterPlay(string sku, string material, string song)
+	public void SantaWearsTheScenariosMaterialSingsItsSongAndActsOnTimeFromTheRidesStart(string sku, string material, string song)
 	{
 		var s = Session.Start(Ride(sku, "Singleplayer", "press touchpad", "wait 1", "call SantaBody SkinnedMeshRenderer.get_sharedMaterial", "show SantaSleigh",
-			"call Santa SantaClausConfig.EnterPlay 30", "show Santa", "wait 12", "show Santa"));
+			"wait 12", "show Santa"));
 		Assert.Contains(material + " (Material)", s.After("call SantaBody"));
 		Assert.Contains(song == "none" ? "SantaSleigh at" : "playing=" + song, s.Line("SantaSleigh"));
-		Assert.Contains("animator=Wave", s.Line("Santa", "call Santa SantaClausConfig.EnterPlay"));
+		Assert.Contains("animator=Wave", s.Line("Santa", "show SantaSleigh"));
 		Assert.Contains(sku == "ROCK_FALLS" ? "animator=Pointing" : "animator=Monster", s.Line("Santa", "wait 12"));
 	}
 
