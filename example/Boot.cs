@@ -56,14 +56,7 @@ public static class Boot
 		Build.Text("MessageText", messageBox);
 		Build.Object("MessageBoxManager", root).Add<MessageBoxManager>(m => m.MessageBoxPrefab = messageBox);
 
-		GameObject canvasManager = Build.Object("UiCanvas2D", root);
-		GameObject canvas = Build.Object("Canvas2D", canvasManager, active: false);
-		Text canvasText = Build.Text("Canvas2DMessage", canvas);
-		canvasManager.Add<UiCanvas2DManager>(c =>
-		{
-			c.Canvas2D = canvas;
-			c.MessageText = canvasText;
-		});
+		Build.Object("UiCanvas2D", root).Add<UiCanvas2DManager>();
 		return root;
 	}
 

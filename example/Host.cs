@@ -58,7 +58,7 @@ public sealed class Host
 	readonly TextWriter output;
 	GameStateEnum lastState = GameStateEnum.NONE;
 	readonly Dictionary<string, string> lastTexts = new Dictionary<string, string>();
-	static readonly string[] WatchedTexts = { "MessageText", "Canvas2DMessage" };
+	static readonly string[] WatchedTexts = { "MessageText" };
 
 	public Host(Options options, TextWriter output = null)
 	{

@@ -30,7 +30,7 @@ public class MenuJobs
 	{
 		var s = new Session().Run(new[] { Session.Boot, "show PlayGamesButton", "click PlayGamesButton", "wait 8", "show PlayGamesButton" }, new[] { "--account", "signed-out" });
 		Assert.DoesNotContain("inactive", s.Line("PlayGamesButton"));
-		Assert.Contains("[state] AUTHENTICATE\n[Canvas2DMessage] Take the phone out of the headset to sign in\n[state] MENU", s.Output);
+		Assert.Contains("[state] AUTHENTICATE\n[MessageText] Take the phone out of the headset to sign in\n[state] MENU", s.Output);
 		Assert.Contains("(inactive)", s.Line("PlayGamesButton", "wait 8"));
 	}
 
@@ -176,5 +176,16 @@ public class MenuJobsMore
 		var s = new Session().Run(new[] { Session.Boot, "click AlbumButton", "wait 3", "press Escape", "wait 3", "press Escape", "state" }, new[] { "--device", "cardboard" });
 		Assert.Contains("[state] PHOTO_ALBUM\n> press Escape\n> wait 3\n[state] MENU\n> press Escape\n[app] quit", s.Output);
 		Assert.DoesNotContain("> state", s.Output);
+	}
+
+	[Fact]
+	public void BackDuringTheCardboardPurchaseMessageCancelsItInVr()
+	{
+		var s = new Session().Run(new[] { Session.Boot, "click SNOW_LAND", "wait 1", "click BuyDownload", "wait 1", "press Escape", "wait 6", "state", "call XRSettings.get_enabled" },
+			new[] { "--device", "cardboard" });
+		Assert.Contains("[state] BUYING\n[MessageText] Take the phone out of the headset to buy\n> press Escape\n[state] MENU", s.Output);
+		Assert.Contains("scenario SNOW_LAND", s.After("state"));
+		Assert.DoesNotContain("purchase failed", s.Output);
+		Assert.EndsWith("True\n", s.Output);
 	}
 }

@@ -118,6 +118,6 @@ public class ErrorRules
 	public void WithoutPlayGamesTheButtonOpensItsStorePage()
 	{
 		var s = new Session().Run(new[] { Session.Boot, "click PlayGamesButton", "wait 8" }, new[] { "--account", "not-installed", "--device", "cardboard" });
-		Assert.Contains("[Canvas2DMessage] Take the phone out of the headset to install Google Play Games\n[app] open url https://play.google.com/store/apps/details?id=com.google.android.play.games\n[state] MENU", s.Output);
+		Assert.Contains("[MessageText] Take the phone out of the headset to install Google Play Games\n[app] open url https://play.google.com/store/apps/details?id=com.google.android.play.games\n[state] MENU", s.Output);
 	}
 }
