@@ -85,8 +85,9 @@ public class MenuJobs
 		var session = new Session();
 		string cache = Path.Combine(session.Data, "Unity", "UnityPurchasing");
 		Directory.CreateDirectory(cache);
-		var s = session.Run(new[] { Session.Boot, "click SNOW_LAND", "wait 1", "click Restore", "wait 6" });
+		var s = session.Run(new[] { Session.Boot, "click SNOW_LAND", "wait 1", "click Restore", "wait 6", "show BuyDownloadText" });
 		Assert.Contains("[state] BUYING\n[state] MENU", s.Output);
+		Assert.Contains("text=\"BUY\"", s.Line("BuyDownloadText"));
 		Assert.False(Directory.Exists(cache));
 	}
 

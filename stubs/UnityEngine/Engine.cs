@@ -1,7 +1,8 @@
 // Stand-in for the Unity player loop, driven by the host: scenes built by host-registered builders, the
 // script lifecycle (Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy; found by
-// reflection, private too), coroutines, Invoke, deferred Destroy and Instantiate. One frame is 1/60 s,
-// scaled by Time.timeScale. Nothing here is game logic.
+// reflection, private too), coroutines, Invoke, deferred Destroy and Instantiate; as Unity's serializer does,
+// a component's serialized string fields start as "". One frame is 1/60 s, scaled by Time.timeScale.
+// Nothing here is game logic.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -539,7 +540,7 @@ namespace UnityEngine
 			GameObject root = CloneTree(source, map);
 			foreach (var pair in map.ToArray())
 			{
-				if (pair.Key is Component from && !(from is Transform)) CopyFields(from, (Component)pair.Value, map);
+				if (pair.Key is Component from && !(from is Transform)) { CopyFields(from, (Component)pair.Value, map); Serialize((Component)pair.Value); }
 			}
 			Transform src = source.transform, dst = root.transform;
 			dst.localPosition = parent == null ? src.position : src.localPosition;
@@ -591,6 +592,18 @@ namespace UnityEngine
 				{
 					if (IsStub(t) ? Internal(f) : !Serialized(f)) continue;
 					f.SetValue(to, CloneValue(f.GetValue(from), map));
+				}
+			}
+		}
+
+		/// <summary>As Unity's serializer gives a component: its serialized string fields hold "", never null.</summary>
+		internal static void Serialize(Component c)
+		{
+			for (Type t = c.GetType(); !IsStub(t); t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.FieldType == typeof(string) && Serialized(f) && f.GetValue(c) == null) f.SetValue(c, "");
 				}
 			}
 		}

@@ -95,6 +95,7 @@ namespace UnityEngine
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.gameObject = this;
 			components.Add(c);
+			Engine.Serialize(c);
 			Engine.ComponentAdded(c);
 			return c;
 		}
