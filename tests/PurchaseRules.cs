@@ -98,8 +98,10 @@ public class ErrorRules
 	[Fact]
 	public void WithoutInternetOrBundleBuyingAndDownloadingSayToConnect()
 	{
-		var offline = new Session().Run(new[] { Session.Boot, "wait 3", "click SNOW_LAND", "wait 1", "click BuyDownload", "wait 6" }, new[] { "--offline" });
+		var offline = new Session().Run(new[] { Session.Boot, "wait 3", "click SNOW_LAND", "wait 1", "click BuyDownload", "wait 6",
+			"click ARMAGEDDON", "wait 1", "click BuyDownload", "wait 3", "click ROCK_FALLS", "wait 1", "click Singleplayer", "wait 1", "show BuyDownloadText" }, new[] { "--offline" });
 		Assert.Contains("[state] BUYING\n[state] MENU\n[MessageText] Connect to the internet and try again.", offline.Output);
+		Assert.Contains("text=\"SELECT\"", offline.Line("BuyDownloadText"));
 		var missing = new Session().Run(new[] { Session.Boot, "click ARMAGEDDON", "wait 1", "click BuyDownload", "wait 3" }, new[] { "--cdn", Path.GetTempPath() });
 		Assert.Contains("[MessageText] Connect to the internet and try again.", missing.Output);
 	}

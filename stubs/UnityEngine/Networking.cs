@@ -1,7 +1,8 @@
 // Stand-in for Unity's WWW, Caching and AssetBundle. file:// and jar:file://<dataPath>!/... read local files;
 // http(s) goes through host-set prefixes that map a URL to a local folder (there is no network here, and
-// offline means an error). A download takes two seconds of frames. Caching is keyed by the URL's file name
-// and the hash, and persists in a file under persistentDataPath.
+// offline means an error). A download takes two seconds of frames; a local or cached load, or a failure, a
+// quarter of a second: none is done in the frame it starts. Caching is keyed by the URL's file name and the
+// hash, and persists in a file under persistentDataPath.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -35,7 +36,7 @@ namespace UnityEngine
 	{
 		/// <summary>Host setting: URL prefix to the local folder that serves it.</summary>
 		public static readonly Dictionary<string, string> Servers = new Dictionary<string, string>();
-		const int DownloadFrames = 120;
+		const int DownloadFrames = 120, LoadFrames = 15;
 
 		readonly string url;
 		readonly int startFrame;
@@ -53,12 +54,12 @@ namespace UnityEngine
 			this.cacheAs = cacheAs;
 			startFrame = Time.frameCount;
 			bool remote = url.StartsWith("http://") || url.StartsWith("https://");
-			frames = remote && Application.internetReachability != NetworkReachability.NotReachable && !(cacheAs.HasValue && Caching.IsVersionCached(url, cacheAs.Value)) ? DownloadFrames : 0;
+			frames = remote && Application.internetReachability != NetworkReachability.NotReachable && !(cacheAs.HasValue && Caching.IsVersionCached(url, cacheAs.Value)) ? DownloadFrames : LoadFrames;
 		}
 
 		public static WWW LoadFromCacheOrDownload(string url, Hash128 hash) => new WWW(url, hash);
 
-		public float progress => frames == 0 ? 1f : Mathf.Clamp01((Time.frameCount - startFrame) / (float)frames);
+		public float progress => Mathf.Clamp01((Time.frameCount - startFrame) / (float)frames);
 		public bool isDone { get { if (progress >= 1f) Resolve(); return resolved; } }
 		public string error { get { Resolve(); return error_; } }
 
