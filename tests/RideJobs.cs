@@ -15,8 +15,10 @@ public class RideJobs
 	[Fact]
 	public void ARideLoadsStartsRunsTheTrackAndEndsInTheMenu()
 	{
-		var s = Session.Start(Session.Boot, "click Singleplayer", "wait 1", "click BuyDownload", "wait 1.5", "show LoadingUI", "wait 6", "show Player", "show TutorialOne", "press touchpad", "wait 90");
+		var s = Session.Start(Session.Boot, "click Singleplayer", "wait 1", "click BuyDownload", "wait 1.5", "show LoadingUI", "wait 1.2", "show LoadingPercent",
+			"wait 4.8", "show Player", "show TutorialOne", "press touchpad", "wait 90");
 		Assert.Contains("text=\"Rock Falls\"", s.Line("LoadingTitle"));
+		Assert.Matches("text=\"[1-9]\\d*%\"", s.Line("LoadingPercent", "show LoadingPercent"));
 		Assert.Contains("LoadingItem ROCK_FALLS(Clone)", s.Output);
 		Assert.Contains("RockFallsCartOriginal(Clone)", s.After("show Player"));
 		Assert.Contains("text=\"Start\"", s.Line("ControllerTipOneText"));

@@ -1,8 +1,8 @@
-// Stand-in for the Unity player loop, driven by the host: scenes built by host-registered builders, the
-// script lifecycle (Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy; found by
-// reflection, private too), coroutines, Invoke, deferred Destroy and Instantiate; as Unity's serializer does,
-// a component's serialized string fields start as "". One frame is 1/60 s, scaled by Time.timeScale.
-// Nothing here is game logic.
+// Stand-in for the Unity player loop, driven by the host: scenes built by host-registered builders (an
+// asynchronous load takes a quarter of a second, its progress rising), the script lifecycle (Awake, OnEnable,
+// Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy; found by reflection, private too),
+// coroutines, Invoke, deferred Destroy and Instantiate; as Unity's serializer does, a component's serialized
+// string fields start as "". One frame is 1/60 s, scaled by Time.timeScale. Nothing here is game logic.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -15,6 +15,8 @@ namespace UnityEngine
 	public static class Engine
 	{
 		public const float FrameTime = 1f / 60f;
+		/// <summary>The frames an asynchronous scene load takes, its progress rising on each.</summary>
+		const int SceneLoadFrames = 15;
 
 		/// <summary>Host setting: print Debug.Log even while the game has logging turned off.</summary>
 		public static bool Logs;
@@ -123,10 +125,10 @@ namespace UnityEngine
 
 		// ---- scenes ----
 
-		internal static AsyncOperation LoadScene(string name)
+		internal static AsyncOperation LoadScene(string name, bool async)
 		{
 			if (!builders.ContainsKey(name)) throw new ArgumentException("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings.");
-			var op = new AsyncOperation();
+			var op = new AsyncOperation { frames = async ? SceneLoadFrames : 1, startFrame = Time.frameCount };
 			sceneLoads.Add((name, op));
 			return op;
 		}
@@ -136,6 +138,11 @@ namespace UnityEngine
 			while (sceneLoads.Count > 0)
 			{
 				var (name, op) = sceneLoads[0];
+				if (Time.frameCount - op.startFrame < op.frames)
+				{
+					op.progress = (Time.frameCount - op.startFrame) / (float)op.frames;
+					return;
+				}
 				sceneLoads.RemoveAt(0);
 				foreach (SceneData s in scenes) s.loaded = false;
 				foreach (GameObject go in objects.ToArray())
@@ -691,7 +698,8 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; private set; }
-		public float progress { get; private set; }
+		public float progress { get; internal set; }
+		internal int frames, startFrame;
 		internal void Finish() { progress = 1f; isDone = true; }
 	}
 }

@@ -183,7 +183,7 @@ namespace UnityEngine.SceneManagement
 	{
 		public static Action<Scene, LoadSceneMode> sceneLoaded;
 		public static Scene GetActiveScene() => new Scene(Engine.ActiveScene);
-		public static void LoadScene(string sceneName) => Engine.LoadScene(sceneName);
-		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => Engine.LoadScene(sceneName);
+		public static void LoadScene(string sceneName) => Engine.LoadScene(sceneName, false);
+		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => Engine.LoadScene(sceneName, true);
 	}
 }
