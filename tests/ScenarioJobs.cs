@@ -59,8 +59,8 @@ public class ScenarioJobs
 	}
 
 	[Theory]
-	[InlineData("HALLOWEEN", "wait 31|show BrokenFence", "playing=fence-crash")]
-	[InlineData("WYVERN_SIEGE", "wait 31|show CastleGate", "playing=gate-crash")]
+	[InlineData("HALLOWEEN", "wait 31|show BrokenFence", "played=fence-crash")]
+	[InlineData("WYVERN_SIEGE", "wait 31|show CastleGate", "played=gate-crash")]
 	[InlineData("DREAD_BLOOD", "wait 2|show HorrorEngine", "playing=")]
 	[InlineData("NEON_RIDER", "wait 28|call PortalDoor OcclusionPortal.get_open", "True")]
 	public void EachScenarioScriptActsInItsRide(string sku, string commands, string expected)
@@ -74,9 +74,10 @@ public class ScenarioJobs
 	public void ArmageddonsCarFlamesAndBreaksThroughItsWall()
 	{
 		var s = Session.Start(Session.Boot, "click ARMAGEDDON", "wait 1", "click BuyDownload", "wait 10", "click Singleplayer", "wait 1", "click BuyDownload", "wait 10",
-			"show ArmageddonEngine", "press touchpad", "wait 42", "show BrokenWall", "wait 60", "state");
+			"show ArmageddonEngine", "press touchpad", "wait 12", "show ArmageddonEngine", "wait 30", "show BrokenWall", "wait 60", "state");
 		Assert.Contains("playing=engine-start", s.Line("ArmageddonEngine"));
-		Assert.Contains("playing=wall-crash", s.Line("BrokenWall"));
+		Assert.Contains("playing=engine-loop", s.Line("ArmageddonEngine", "wait 12"));
+		Assert.Contains("played=wall-crash", s.Line("BrokenWall"));
 		Assert.Contains("state MENU", s.After("wait 60"));
 	}
 }

@@ -79,6 +79,7 @@ namespace UnityEngine
 			Time.deltaTime = FrameTime * Time.timeScale;
 			Time.time += Time.deltaTime;
 			Input.BeginFrame();
+			foreach (AudioSource source in Find<AudioSource>(false)) source.Advance(Time.unscaledDeltaTime);
 			List<Action> calls = nextFrame;
 			nextFrame = new List<Action>();
 			foreach (Action call in calls)

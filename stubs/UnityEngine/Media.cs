@@ -1,5 +1,6 @@
 // Stand-in for Unity's audio, animation, particles, video and timeline types: plain state only. Playing
-// flags, parameters and triggers are recorded; clip lengths are set by the host.
+// flags, parameters and triggers are recorded; clip lengths are set by the host. A playing AudioSource's time
+// runs with the frames (real time, by its pitch), and a clip that doesn't loop stops at its length.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -24,6 +25,15 @@ namespace UnityEngine
 		public void Play() { isPlaying = true; time = 0; Played.Add(clip); }
 		public void Stop() { isPlaying = false; }
 		public void PlayOneShot(AudioClip oneShot) { Played.Add(oneShot); }
+
+		internal void Advance(float seconds)
+		{
+			if (!isPlaying || !enabled || clip == null) return;
+			time += seconds * pitch;
+			if (time < clip.length) return;
+			if (loop) time -= clip.length;
+			else { isPlaying = false; time = 0; }
+		}
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f) { }
 	}
 
