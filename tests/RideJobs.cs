@@ -88,12 +88,12 @@ public class RideJobs
 	[Fact]
 	public void TheTrackTriggersActAsTheCartPasses()
 	{
-		var s = Session.Start(Then(Ride, "wait 4", "show StationMusic", "wait 10", "show StationBuilding", "wait 8", "call RenderSettings.get_fog", "wait 4", "show ValleyMusic", "wait 80"));
+		var s = Session.Start(Then(Ride, "wait 4", "show StationMusic", "wait 10", "show StationBuilding", "wait 8", "call RenderSettings.get_fog", "wait 4", "show ValleyMusic", "wait 80", "call RenderSettings.get_fog"));
 		Assert.Contains("playing=station-music", s.Line("StationMusic"));
 		Assert.Contains("(inactive)", s.Line("StationBuilding"));
 		Assert.Contains("> call RenderSettings.get_fog\nTrue", s.Output);
 		Assert.Contains("playing=valley-music", s.Line("ValleyMusic"));
-		Assert.EndsWith("[state] MENU\n", s.Output);
+		Assert.EndsWith("[state] MENU\n> call RenderSettings.get_fog\nFalse\n", s.Output);
 	}
 
 	[Fact]

@@ -151,6 +151,7 @@ namespace UnityEngine
 					if (go.sceneData != dontDestroy && go.transform.parent == null) DestroyNow(go);
 				}
 				scenes.Clear();
+				RenderSettings.Reset();
 				var scene = new SceneData { name = name, handle = ++lastHandle };
 				scenes.Add(scene);
 				active = building = scene;

@@ -1,6 +1,7 @@
 // Stand-in for Unity's rendering types. Nothing is drawn: cameras, renderers, materials, lights, LOD groups,
-// render settings and GL keep plain state. Camera.WorldToViewportPoint does real perspective math, and
-// Texture2D.EncodeToPNG / LoadImage write and read a real (blank) PNG of the texture's size.
+// render settings (back to their defaults at each scene load) and GL keep plain state.
+// Camera.WorldToViewportPoint does real perspective math, and Texture2D.EncodeToPNG / LoadImage write and
+// read a real (blank) PNG of the texture's size.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -226,14 +227,27 @@ namespace UnityEngine
 		public void RecalculateBounds() { }
 	}
 
+	/// <summary>Each scene holds its own: a scene load puts back the defaults (the host's scenes set none).</summary>
 	public static class RenderSettings
 	{
 		public static bool fog { get; set; }
-		public static Color fogColor { get; set; } = Color.white;
-		public static float fogDensity { get; set; } = 0.01f;
+		public static Color fogColor { get; set; }
+		public static float fogDensity { get; set; }
 		public static float fogStartDistance { get; set; }
-		public static float fogEndDistance { get; set; } = 300f;
+		public static float fogEndDistance { get; set; }
 		public static Material skybox { get; set; }
+
+		static RenderSettings() => Reset();
+
+		internal static void Reset()
+		{
+			fog = false;
+			fogColor = Color.white;
+			fogDensity = 0.01f;
+			fogStartDistance = 0f;
+			fogEndDistance = 300f;
+			skybox = null;
+		}
 	}
 
 	public static class DynamicGI
