@@ -25,6 +25,7 @@ namespace UnityEngine
 		public void Play() { isPlaying = true; time = 0; Played.Add(clip); }
 		public void Stop() { isPlaying = false; }
 		public void PlayOneShot(AudioClip oneShot) { Played.Add(oneShot); }
+		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f) { }
 
 		internal void Advance(float seconds)
 		{
@@ -34,7 +35,6 @@ namespace UnityEngine
 			if (loop) time -= clip.length;
 			else { isPlaying = false; time = 0; }
 		}
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f) { }
 	}
 
 	public static class AudioListener
