@@ -1,7 +1,8 @@
-// Stand-in for the Unity player loop, driven by the host: scenes built by host-registered builders, the
-// script lifecycle (Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy; found by
-// reflection, private too), coroutines, Invoke, deferred Destroy and Instantiate. One frame is 1/60 s,
-// scaled by Time.timeScale. Nothing here is game logic.
+// Stand-in for the Unity player loop, driven by the host: scenes built by host-registered builders (an
+// asynchronous load takes a quarter of a second, its progress rising), the script lifecycle (Awake, OnEnable,
+// Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy; found by reflection, private too),
+// coroutines, Invoke, deferred Destroy and Instantiate; as Unity's serializer does, a component's serialized
+// string fields start as "". One frame is 1/60 s, scaled by Time.timeScale. Nothing here is game logic.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,6 +15,8 @@ namespace UnityEngine
 	public static class Engine
 	{
 		public const float FrameTime = 1f / 60f;
+		/// <summary>The frames an asynchronous scene load takes, its progress rising on each.</summary>
+		const int SceneLoadFrames = 15;
 
 		/// <summary>Host setting: print Debug.Log even while the game has logging turned off.</summary>
 		public static bool Logs;
@@ -76,6 +79,7 @@ namespace UnityEngine
 			Time.deltaTime = FrameTime * Time.timeScale;
 			Time.time += Time.deltaTime;
 			Input.BeginFrame();
+			foreach (AudioSource source in Find<AudioSource>(false)) source.Advance(Time.unscaledDeltaTime);
 			List<Action> calls = nextFrame;
 			nextFrame = new List<Action>();
 			foreach (Action call in calls)
@@ -122,10 +126,10 @@ namespace UnityEngine
 
 		// ---- scenes ----
 
-		internal static AsyncOperation LoadScene(string name)
+		internal static AsyncOperation LoadScene(string name, bool async)
 		{
 			if (!builders.ContainsKey(name)) throw new ArgumentException("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings.");
-			var op = new AsyncOperation();
+			var op = new AsyncOperation { frames = async ? SceneLoadFrames : 1, startFrame = Time.frameCount };
 			sceneLoads.Add((name, op));
 			return op;
 		}
@@ -135,6 +139,11 @@ namespace UnityEngine
 			while (sceneLoads.Count > 0)
 			{
 				var (name, op) = sceneLoads[0];
+				if (Time.frameCount - op.startFrame < op.frames)
+				{
+					op.progress = (Time.frameCount - op.startFrame) / (float)op.frames;
+					return;
+				}
 				sceneLoads.RemoveAt(0);
 				foreach (SceneData s in scenes) s.loaded = false;
 				foreach (GameObject go in objects.ToArray())
@@ -142,6 +151,7 @@ namespace UnityEngine
 					if (go.sceneData != dontDestroy && go.transform.parent == null) DestroyNow(go);
 				}
 				scenes.Clear();
+				RenderSettings.Reset();
 				var scene = new SceneData { name = name, handle = ++lastHandle };
 				scenes.Add(scene);
 				active = building = scene;
@@ -539,7 +549,7 @@ namespace UnityEngine
 			GameObject root = CloneTree(source, map);
 			foreach (var pair in map.ToArray())
 			{
-				if (pair.Key is Component from && !(from is Transform)) CopyFields(from, (Component)pair.Value, map);
+				if (pair.Key is Component from && !(from is Transform)) { CopyFields(from, (Component)pair.Value, map); Serialize((Component)pair.Value); }
 			}
 			Transform src = source.transform, dst = root.transform;
 			dst.localPosition = parent == null ? src.position : src.localPosition;
@@ -591,6 +601,18 @@ namespace UnityEngine
 				{
 					if (IsStub(t) ? Internal(f) : !Serialized(f)) continue;
 					f.SetValue(to, CloneValue(f.GetValue(from), map));
+				}
+			}
+		}
+
+		/// <summary>As Unity's serializer gives a component: its serialized string fields hold "", never null.</summary>
+		internal static void Serialize(Component c)
+		{
+			for (Type t = c.GetType(); !IsStub(t); t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.FieldType == typeof(string) && Serialized(f) && f.GetValue(c) == null) f.SetValue(c, "");
 				}
 			}
 		}
@@ -678,7 +700,8 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; private set; }
-		public float progress { get; private set; }
+		public float progress { get; internal set; }
+		internal int frames, startFrame;
 		internal void Finish() { progress = 1f; isDone = true; }
 	}
 }
