@@ -184,7 +184,7 @@ public class MenuJobsMore
 	{
 		var s = new Session().Run(new[] { Session.Boot, "click SNOW_LAND", "wait 1", "click BuyDownload", "wait 1", "press Escape", "wait 6", "state", "call XRSettings.get_enabled" },
 			new[] { "--device", "cardboard" });
-		Assert.Contains("[state] BUYING\n[MessageText] Take the phone out of the headset to buy\n> press Escape\n[state] MENU", s.Output);
+		Assert.Contains("[state] BUYING\n[MessageText] Take the phone out of the headset to buy\n> press Escape\n> wait 6\n[state] MENU", s.Output);
 		Assert.Contains("scenario SNOW_LAND", s.After("state"));
 		Assert.DoesNotContain("purchase failed", s.Output);
 		Assert.EndsWith("True\n", s.Output);
