@@ -277,6 +277,16 @@ public sealed class Host
 		new[] { typeof(GameController).Assembly, typeof(Engine).Assembly }.SelectMany(a => a.GetTypes())
 			.FirstOrDefault(t => t.Name == name || t.FullName == name) ?? throw new ArgumentException("no type " + name);
 
+	/// <summary>The purchase check stays in force: no call or edit reaches the purchase records, the store, the
+	/// billing stand-in or what marks a ride owned.</summary>
+	static void Refuse(Type type, string member)
+	{
+		if (type == typeof(PlayerConfiguration) || type.Name.StartsWith("InAppPurchaseManager") || type.Namespace == "UnityEngine.Purchasing" || (type == typeof(Scenario) && member == "Allowed"))
+		{
+			throw new ArgumentException(type.Name + "." + member + " is refused: the purchase check stays in force");
+		}
+	}
+
 	/// <summary>call OBJECT Component.Method [args], or call Type.Method [args] for a static one.</summary>
 	void Call(string[] words)
 	{
@@ -284,6 +294,7 @@ public sealed class Host
 		string member = onObject ? words[2] : words[1];
 		int dot = member.LastIndexOf('.');
 		Type type = TypeNamed(member.Substring(0, dot));
+		Refuse(type, member.Substring(dot + 1));
 		object target = onObject ? Find(words[1]).GetComponent(type) ?? throw new ArgumentException(words[1] + " has no " + type.Name) : null;
 		string[] args = words.Skip(onObject ? 3 : 2).ToArray();
 		MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
@@ -301,8 +312,9 @@ public sealed class Host
 	{
 		int dot = words[2].LastIndexOf('.');
 		Type type = TypeNamed(words[2].Substring(0, dot));
-		object target = Find(words[1]).GetComponent(type) ?? throw new ArgumentException(words[1] + " has no " + type.Name);
 		string name = words[2].Substring(dot + 1);
+		Refuse(type, name);
+		object target = Find(words[1]).GetComponent(type) ?? throw new ArgumentException(words[1] + " has no " + type.Name);
 		FieldInfo field = type.GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
 		string value = string.Join(" ", words.Skip(3));
 		if (field != null) field.SetValue(target, Value(value, field.FieldType));

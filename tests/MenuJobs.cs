@@ -74,7 +74,8 @@ public class MenuJobs
 	[Fact]
 	public void BuyingIsAnsweredUnpaidAndTheRideStaysLocked()
 	{
-		var s = Session.Start(Session.Boot, "click SNOW_LAND", "wait 1", "click BuyDownload", "wait 6", "show SNOW_LANDLocker");
+		var s = Session.Start("call PlayerConfiguration.SaveProduct SNOW_LAND x true", Session.Boot, "click SNOW_LAND", "wait 1", "click BuyDownload", "wait 6", "show SNOW_LANDLocker");
+		Assert.Contains("error: PlayerConfiguration.SaveProduct is refused: the purchase check stays in force", s.Output);
 		Assert.Contains("[state] BUYING\n[state] MENU\n[MessageText] The purchase failed (PaymentDeclined)", s.Output);
 		Assert.DoesNotContain("inactive", s.Line("SNOW_LANDLocker"));
 	}
