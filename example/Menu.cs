@@ -42,7 +42,7 @@ public static class Menu
 	{
 		GameObject photo = Build.Prefab("Photo");
 		VRInteractiveItem item = photo.Add<VRInteractiveItem>();
-		RectMask2D mask = Build.Object("PhotoMask", photo).Add<RectMask2D>();
+		RectMask2D mask = Build.Object("PhotoMask", photo).Add<RectMask2D>(m => m.enabled = false);
 		RawImage image = Build.Object("PhotoImage", photo).Add<RawImage>();
 		photo.Add<Photo>(p =>
 		{

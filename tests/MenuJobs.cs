@@ -143,6 +143,7 @@ public class MenuJobsMore
 			"click DeletePhoto", "wait 1", "over PrincipalPhoto", "click SaveToGallery", "wait 1", "click AlbumBack", "wait 3" });
 		Assert.Contains("[state] PHOTO_ALBUM", s.Output);
 		Assert.DoesNotContain("inactive", s.Line("AlbumRightHolder"));
+		Assert.Contains("PhotoMask RectMask2D disabled", s.Line("PhotoMask", "show Photos"));
 		Assert.Single(Directory.GetFiles(Path.Combine(session.Data, "epic-roller-coasters", "bigphotos")), f => f.EndsWith("6.png"));
 		Assert.Equal(5, Directory.GetFiles(Path.Combine(session.Data, "epic-roller-coasters", "smallphotos")).Length);
 		Assert.Contains("[MessageText] Photo saved in the gallery", s.Output);
