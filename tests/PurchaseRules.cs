@@ -52,10 +52,12 @@ public class MenuRules
 	public void TheOwnedUltimatePackUnlocksEveryRideItHoldsAndShowsAlreadyBought()
 	{
 		var session = new Session();
-		session.Run(new[] { Session.Boot, "click ULTIMATE_PACK", "wait 1", "click BuyDownload", "wait 6", "click ULTIMATE_PACK", "wait 1", "show CartStage", "show SNOW_LAND", "show ChooserButtons" }, paid: true);
+		session.Run(new[] { Session.Boot, "click ULTIMATE_PACK", "wait 1", "click BuyDownload", "wait 6", "click ULTIMATE_PACK", "wait 1", "show CartStage", "show SNOW_LAND", "show ChooserButtons",
+			"click SNOW_LAND", "wait 1", "click BuyDownload", "wait 3" }, paid: true);
 		Assert.Contains("text=\"Already bought\"", session.Line("DiscountText", "wait 6"));
 		Assert.Contains("SNOW_LANDLocker (inactive)", session.Output);
 		Assert.Contains("BuyDownload (inactive)", session.After("show ChooserButtons"));
+		Assert.DoesNotContain("[MessageText] Connect to the internet", session.After("click SNOW_LAND"));
 	}
 
 	[Fact]
