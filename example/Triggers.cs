@@ -34,7 +34,7 @@ public static class Triggers
 	}
 
 	/// <summary>Music and sounds: the station music starts, a rock slide rumbles (with a flash and loose rocks),
-	/// the music changes to the valley's and is hushed by the waterfall.</summary>
+	/// the music changes to the valley's, the waterfall starts to sound and hushes it.</summary>
 	static void Sounds(Rides.Ride ride)
 	{
 		GameObject stationMusic = ride.TriggerAt("StationMusic", 12f);
@@ -67,11 +67,12 @@ public static class Triggers
 			t.fadeTime = 2f;
 		});
 
-		Build.Place("Waterfall", ride.Root, ride.Beside(340f, 25f, 10f)).Add<AudioSource>(a =>
+		AudioSource waterfall = Build.Place("Waterfall", ride.Root, ride.Beside(340f, 25f, 10f)).Add<AudioSource>(a =>
 		{
 			a.clip = Build.Clip("waterfall", 30f);
 			a.loop = true;
 		});
+		ride.TriggerAt("WaterfallSound", 325f).Add<TriggerSoundExternal>(t => t.audio = waterfall);
 		ride.TriggerAt("WaterfallHush", 340f).Add<TriggerChangeSoundVolume>(t =>
 		{
 			t.audioSources = new[] { valley };
@@ -211,8 +212,8 @@ public static class Triggers
 	}
 
 	/// <summary>What moves the cart: a holding brake at the station's end that the release beside it lifts, a
-	/// boost (plain ride only), the banking, the direction, and the end point just past the end of the track,
-	/// where the cart never gets.</summary>
+	/// boost (plain ride only), the banking, the direction, and the end point just past the final trigger, which
+	/// takes the cart's collider while the ride fades out.</summary>
 	static void Course(Rides.Ride ride)
 	{
 		ride.TriggerAt("StationHoldBrake", 20f).Add<TriggerStopCart>(t => t.stoppingForce = new Track.SpeedAndForce
@@ -238,10 +239,7 @@ public static class Triggers
 		ride.TriggerAt("DirectionForward", Rides.FinalCheckpoint - 25f).Add<TriggerChangeDirection>(t => t.CoasterDirection = 1);
 		ride.TriggerAt("BankingReset", Rides.FinalCheckpoint - 15f).Add<TriggerChangeRotationFactor>(t => t.RotationFactor = 17.5f);
 
-		Track last = ride.Tracks[ride.Tracks.Length - 1];
-		GameObject endPoint = ride.TriggerAt("EndPoint", float.MaxValue, 4f);
-		endPoint.transform.position += last.GetDirection(last.Length) * 6f;
-		endPoint.Add<TriggerEndPoint>();
+		ride.TriggerAt("EndPoint", Rides.Final + 4f, 4f).Add<TriggerEndPoint>();
 	}
 
 	/// <summary>The scene helpers: spectators baked into one mesh, a look-out that turns to the rider, a mine

@@ -86,11 +86,14 @@ public class RideJobs
 	[Fact]
 	public void TheTrackTriggersActAsTheCartPasses()
 	{
-		var s = Session.Start(Then(Ride, "wait 4", "show StationMusic", "wait 10", "show StationBuilding", "wait 8", "call RenderSettings.get_fog", "wait 4", "show ValleyMusic", "wait 80"));
+		var s = Session.Start(Then(Ride, "wait 4", "show StationMusic", "wait 10", "show StationBuilding", "wait 8", "call RenderSettings.get_fog", "wait 4", "show ValleyMusic",
+			"wait 4", "show Waterfall", "wait 28.8", "show Head", "wait 50"));
 		Assert.Contains("playing=station-music", s.Line("StationMusic"));
 		Assert.Contains("(inactive)", s.Line("StationBuilding"));
 		Assert.Contains("> call RenderSettings.get_fog\nTrue", s.Output);
 		Assert.Contains("playing=valley-music", s.Line("ValleyMusic"));
+		Assert.Contains("playing=waterfall", s.Line("Waterfall"));
+		Assert.Contains("FollowGuide\n  FollowBanner", s.After("show Head"));
 		Assert.EndsWith("[state] MENU\n", s.Output);
 	}
 
