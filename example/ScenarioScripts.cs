@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Playables;
 using UnityEngine.UI;
+using ZenFulcrum.Track;
 
 /// <summary>
 /// The objects of each scenario's own scripts (src/RenleRix), the shooter, Santa Claus, the selfie stick and
@@ -435,7 +436,7 @@ public static class ScenarioScripts
 	// ---- Wyvern Siege ----
 
 	/// <summary>A castle gate the cart breaks through, and the last track, which in the plain ride breaks off at
-	/// its end.</summary>
+	/// its end: it has no brakes, and the ride's final trigger waits below its end, where the cart falls.</summary>
 	static void WyvernSiege(Rides.Ride ride)
 	{
 		GameObject gate = ride.TriggerAt("CastleGate", 232f);
@@ -443,9 +444,12 @@ public static class ScenarioScripts
 		Pieces(ride, gate, "GateBeam", 234f, 3);
 		gate.Add<RenleRix.WyvernSiege.TriggerBrokenFence>(f => f.Blink = true);
 
+		Track last = ride.Tracks[ride.Tracks.Length - 1];
+		last.brakes = new Track.SpeedAndForce();
+		ride.Root.transform.Find("FinalTrigger").position = last.GetPoint(last.Length) + last.GetDirection(last.Length) * 20f + Vector3.down * 6f;
 		ride.TriggerAt("CollapsingTrack", Rides.Final - 30f).Add<RenleRix.WyvernSiege.TriggerFinalTrack>(t =>
 		{
-			t.track = ride.Tracks[ride.Tracks.Length - 1];
+			t.track = last;
 			t.cart = ride.Cart;
 		});
 	}

@@ -61,6 +61,7 @@ public class ScenarioJobs
 	[Theory]
 	[InlineData("HALLOWEEN", "wait 31|show BrokenFence", "playing=fence-crash")]
 	[InlineData("WYVERN_SIEGE", "wait 31|show CastleGate", "playing=gate-crash")]
+	[InlineData("WYVERN_SIEGE", "wait 74.5|call Cart TrackCart.get_IsRemovedFromTrack", "True")]
 	[InlineData("DREAD_BLOOD", "wait 2|show HorrorEngine", "playing=")]
 	[InlineData("NEON_RIDER", "wait 28|call PortalDoor OcclusionPortal.get_open", "True")]
 	public void EachScenarioScriptActsInItsRide(string sku, string commands, string expected)
