@@ -42,6 +42,7 @@ public static class Catalogue
 		new CartInfo { Name = "RockFallsCart", Sku = "ROCK_FALLS" },
 		new CartInfo { Name = "HalloweenCart", Sku = "HALLOWEEN", MaxTargetSpeed = 22f },
 		new CartInfo { Name = "ArmageddonCart", Sku = "ARMAGEDDON", MaxForceX = 0.9f, MaxTargetSpeed = 28f, MinSecsOfAcceleration = 4f },
+		new CartInfo { Name = "NeonRiderCart", Sku = "NEON_RIDER" },
 		new CartInfo { Name = "SnowLandCart", Sku = "SNOW_LAND" },
 		new CartInfo { Name = "Sleigh", Sku = "SNOW_LAND", Christmas = true, MaxTargetSpeed = 20f },
 	};

@@ -219,15 +219,14 @@ public static class Rides
 		enemy.Add<BoxCollider>(b => b.size = new Vector3(2, 2, 2));
 	}
 
+	/// <summary>Neon Rider's final scene: its final transition ends the ride after a while.</summary>
 	static void FinalScene()
 	{
 		Camera camera = Build.MainCamera();
 		Player player = Build.Object("Player").Add<Player>(p => p.MainCamera = camera);
 		Build.Object("PlayerStarter").Add<PlayerStarter>(s => s.Player = player);
-		Build.Object("TheEnd").Add<TriggerFinal>(f =>
-		{
-			f.ExecuteOnEnable = true;
-			f.Delay = 5f;
-		});
+		GameObject transition = Build.Object("FinalTransition");
+		transition.Add<TriggerFinal>(f => f.Delay = 5f);
+		transition.Add<RenleRix.NeonRider.FinalTransition>();
 	}
 }

@@ -320,9 +320,9 @@ public static class ScenarioScripts
 	// ---- Neon Rider ----
 
 	/// <summary>Neon signs lit in another colour, two flashes, a portal that opens on the neon city while the cart
-	/// passes it, and the end: in the plain ride the rider is pulled off the cart into the neon room (its
-	/// cameras switch), put back on the cart, and the final scene loads. Beyond the pull, where only `enter`
-	/// reaches, the course holds the final choice and a final transition.</summary>
+	/// passes it, and the end of the plain ride: the final choice ends it for another scenario's cart; the Neon
+	/// Rider's own cart passes it, its rider is pulled off the cart into the neon room (its cameras switch), put
+	/// back on the cart, and the final scene loads (its final transition ends the ride).</summary>
 	static void NeonRider(Rides.Ride ride)
 	{
 		GameObject signs = Build.Place("NeonSigns", ride.Root, ride.Beside(20f, 6f, 3f));
@@ -406,30 +406,22 @@ public static class ScenarioScripts
 			t.ActivateImmediate = true;
 			t.NeverDoInverse = true;
 			t.CoasterMode = CoasterType.CASUAL;
+			t.CartType = CartType.ORIGINAL;
 		});
 		pull.Add<RenleRix.NeonRider.ChangePlayerLocation>(c =>
 		{
 			c.Destiny = seat.transform;
 			c.CoasterMode = CoasterType.CASUAL;
+			c.CartType = CartType.ORIGINAL;
 			c.PlayTransitionSound = true;
 			c.SoundToPlay = pull.GetComponent<AudioSource>();
 		});
 
-		ride.TriggerAt("FinalChoice", Rides.Final - 25f).Add<RenleRix.NeonRider.TriggerFinalChoice>(c =>
+		ride.TriggerAt("FinalChoice", Rides.Final - 65f).Add<RenleRix.NeonRider.TriggerFinalChoice>(c =>
 		{
-			c.Delay = 2f;
+			c.Delay = 1f;
 			c.CoasterMode = CoasterType.CASUAL;
-		});
-
-		GameObject transition = Build.Object("FinalTransition", ride.Root, active: false);
-		transition.Add<TriggerFinal>(f => f.Delay = 1f);
-		transition.Add<RenleRix.NeonRider.FinalTransition>();
-		ride.TriggerAt("FinalTransitionGate", Rides.Final - 15f).Add<TriggerObject>(t =>
-		{
-			t.Object = transition;
-			t.ActivateImmediate = true;
-			t.NeverDoInverse = true;
-			t.CoasterMode = CoasterType.CASUAL;
+			c.CartType = CartType.NOT_ORIGINAL;
 		});
 	}
 

@@ -63,7 +63,7 @@ public class MenuRules
 	[Fact]
 	public void TheRightArrowWrapsFromTheLastCartToTheFirst()
 	{
-		var s = Session.Start(Session.Boot, "click Singleplayer", "wait 1", "click RightArrow", "click RightArrow", "click RightArrow", "click RightArrow", "show CartSpawnPoint", "click RightArrow", "show CartSpawnPoint");
+		var s = Session.Start(Session.Boot, "click Singleplayer", "wait 1", "click RightArrow", "click RightArrow", "click RightArrow", "click RightArrow", "click RightArrow", "show CartSpawnPoint", "click RightArrow", "show CartSpawnPoint");
 		string last = s.Output.Substring(s.Output.LastIndexOf("> show CartSpawnPoint"));
 		Assert.Contains("SleighMenu(Clone)", s.After("show CartSpawnPoint").Replace(last, ""));
 		Assert.Contains("RockFallsCartMenu(Clone)", last);

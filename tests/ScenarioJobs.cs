@@ -72,6 +72,13 @@ public class ScenarioJobs
 	}
 
 	[Fact]
+	public void NeonRiderEndsWithTheFinalChoiceForAnotherScenariosCart()
+	{
+		var s = Session.Start(Session.Boot, "click NEON_RIDER", "wait 1", "click Singleplayer", "wait 1", "click LeftArrow", "click BuyDownload", "wait 8", "press touchpad", "wait 70.2", "state");
+		Assert.Contains("[state] PLAYING\n[state] MENU\n> state", s.Output);
+	}
+
+	[Fact]
 	public void ArmageddonsCarFlamesAndBreaksThroughItsWall()
 	{
 		var s = Session.Start(Session.Boot, "click ARMAGEDDON", "wait 1", "click BuyDownload", "wait 10", "click Singleplayer", "wait 1", "click BuyDownload", "wait 10",
