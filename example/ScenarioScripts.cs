@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Playables;
 using UnityEngine.UI;
+using ZenFulcrum.Track;
 
 /// <summary>
 /// The objects of each scenario's own scripts (src/RenleRix), the shooter, Santa Claus, the selfie stick and
@@ -319,9 +320,9 @@ public static class ScenarioScripts
 	// ---- Neon Rider ----
 
 	/// <summary>Neon signs lit in another colour, two flashes, a portal that opens on the neon city while the cart
-	/// passes it, and the end: in the plain ride the rider is pulled off the cart into the neon room (its
-	/// cameras switch), put back on the cart, and the final scene loads. Beyond the pull, where only `enter`
-	/// reaches, the course holds the final choice and a final transition.</summary>
+	/// passes it, and the end of the plain ride: the final choice ends it for another scenario's cart; the Neon
+	/// Rider's own cart passes it, its rider is pulled off the cart into the neon room (its cameras switch), put
+	/// back on the cart, and the final scene loads (its final transition ends the ride).</summary>
 	static void NeonRider(Rides.Ride ride)
 	{
 		GameObject signs = Build.Place("NeonSigns", ride.Root, ride.Beside(20f, 6f, 3f));
@@ -405,37 +406,29 @@ public static class ScenarioScripts
 			t.ActivateImmediate = true;
 			t.NeverDoInverse = true;
 			t.CoasterMode = CoasterType.CASUAL;
+			t.CartType = CartType.ORIGINAL;
 		});
 		pull.Add<RenleRix.NeonRider.ChangePlayerLocation>(c =>
 		{
 			c.Destiny = seat.transform;
 			c.CoasterMode = CoasterType.CASUAL;
+			c.CartType = CartType.ORIGINAL;
 			c.PlayTransitionSound = true;
 			c.SoundToPlay = pull.GetComponent<AudioSource>();
 		});
 
-		ride.TriggerAt("FinalChoice", Rides.Final - 25f).Add<RenleRix.NeonRider.TriggerFinalChoice>(c =>
+		ride.TriggerAt("FinalChoice", Rides.Final - 65f).Add<RenleRix.NeonRider.TriggerFinalChoice>(c =>
 		{
-			c.Delay = 2f;
+			c.Delay = 1f;
 			c.CoasterMode = CoasterType.CASUAL;
-		});
-
-		GameObject transition = Build.Object("FinalTransition", ride.Root, active: false);
-		transition.Add<TriggerFinal>(f => f.Delay = 1f);
-		transition.Add<RenleRix.NeonRider.FinalTransition>();
-		ride.TriggerAt("FinalTransitionGate", Rides.Final - 15f).Add<TriggerObject>(t =>
-		{
-			t.Object = transition;
-			t.ActivateImmediate = true;
-			t.NeverDoInverse = true;
-			t.CoasterMode = CoasterType.CASUAL;
+			c.CartType = CartType.NOT_ORIGINAL;
 		});
 	}
 
 	// ---- Wyvern Siege ----
 
 	/// <summary>A castle gate the cart breaks through, and the last track, which in the plain ride breaks off at
-	/// its end.</summary>
+	/// its end: it has no brakes, and the ride's final trigger waits below its end, where the cart falls.</summary>
 	static void WyvernSiege(Rides.Ride ride)
 	{
 		GameObject gate = ride.TriggerAt("CastleGate", 232f);
@@ -443,9 +436,12 @@ public static class ScenarioScripts
 		Pieces(ride, gate, "GateBeam", 234f, 3);
 		gate.Add<RenleRix.WyvernSiege.TriggerBrokenFence>(f => f.Blink = true);
 
+		Track last = ride.Tracks[ride.Tracks.Length - 1];
+		last.brakes = new Track.SpeedAndForce();
+		ride.Root.transform.Find("FinalTrigger").position = last.GetPoint(last.Length) + last.GetDirection(last.Length) * 20f + Vector3.down * 6f;
 		ride.TriggerAt("CollapsingTrack", Rides.Final - 30f).Add<RenleRix.WyvernSiege.TriggerFinalTrack>(t =>
 		{
-			t.track = ride.Tracks[ride.Tracks.Length - 1];
+			t.track = last;
 			t.cart = ride.Cart;
 		});
 	}

@@ -74,7 +74,8 @@ public class MenuJobs
 	[Fact]
 	public void BuyingIsAnsweredUnpaidAndTheRideStaysLocked()
 	{
-		var s = Session.Start(Session.Boot, "click SNOW_LAND", "wait 1", "click BuyDownload", "wait 6", "show SNOW_LANDLocker");
+		var s = Session.Start("call PlayerConfiguration.SaveProduct SNOW_LAND x true", Session.Boot, "click SNOW_LAND", "wait 1", "click BuyDownload", "wait 6", "show SNOW_LANDLocker");
+		Assert.Contains("error: PlayerConfiguration.SaveProduct is refused: the purchase check stays in force", s.Output);
 		Assert.Contains("[state] BUYING\n[state] MENU\n[MessageText] The purchase failed (PaymentDeclined)", s.Output);
 		Assert.DoesNotContain("inactive", s.Line("SNOW_LANDLocker"));
 	}
@@ -143,6 +144,7 @@ public class MenuJobsMore
 			"click DeletePhoto", "wait 1", "show Photos", "over PrincipalPhoto", "click SaveToGallery", "wait 1", "click AlbumBack", "wait 3" });
 		Assert.Contains("[state] PHOTO_ALBUM", s.Output);
 		Assert.DoesNotContain("inactive", s.Line("AlbumRightHolder"));
+		Assert.Contains("PhotoMask RectMask2D disabled", s.Line("PhotoMask", "show Photos"));
 		Assert.Equal(6, Directory.GetFiles(Path.Combine(session.Data, "epic-roller-coasters", "bigphotos")).Length);
 		Assert.Equal(5, s.After("show Photos").Split("PhotoImage").Length - 1);
 		Assert.Contains("[MessageText] Photo saved in the gallery", s.Output);

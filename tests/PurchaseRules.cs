@@ -52,16 +52,18 @@ public class MenuRules
 	public void TheOwnedUltimatePackUnlocksEveryRideItHoldsAndShowsAlreadyBought()
 	{
 		var session = new Session();
-		session.Run(new[] { Session.Boot, "click ULTIMATE_PACK", "wait 1", "click BuyDownload", "wait 6", "click ULTIMATE_PACK", "wait 1", "show CartStage", "show SNOW_LAND", "show ChooserButtons" }, paid: true);
+		session.Run(new[] { Session.Boot, "click ULTIMATE_PACK", "wait 1", "click BuyDownload", "wait 6", "click ULTIMATE_PACK", "wait 1", "show CartStage", "show SNOW_LAND", "show ChooserButtons",
+			"click SNOW_LAND", "wait 1", "click BuyDownload", "wait 3" }, paid: true);
 		Assert.Contains("text=\"Already bought\"", session.Line("DiscountText", "wait 6"));
 		Assert.Contains("SNOW_LANDLocker (inactive)", session.Output);
 		Assert.Contains("BuyDownload (inactive)", session.After("show ChooserButtons"));
+		Assert.DoesNotContain("[MessageText] Connect to the internet", session.After("click SNOW_LAND"));
 	}
 
 	[Fact]
 	public void TheRightArrowWrapsFromTheLastCartToTheFirst()
 	{
-		var s = Session.Start(Session.Boot, "click Singleplayer", "wait 1", "click RightArrow", "click RightArrow", "click RightArrow", "click RightArrow", "show CartSpawnPoint", "click RightArrow", "show CartSpawnPoint");
+		var s = Session.Start(Session.Boot, "click Singleplayer", "wait 1", "click RightArrow", "click RightArrow", "click RightArrow", "click RightArrow", "click RightArrow", "show CartSpawnPoint", "click RightArrow", "show CartSpawnPoint");
 		string last = s.Output.Substring(s.Output.LastIndexOf("> show CartSpawnPoint"));
 		Assert.Contains("SleighMenu(Clone)", s.After("show CartSpawnPoint").Replace(last, ""));
 		Assert.Contains("RockFallsCartMenu(Clone)", last);

@@ -61,6 +61,7 @@ public class ScenarioJobs
 	[Theory]
 	[InlineData("HALLOWEEN", "wait 31|show BrokenFence", "played=fence-crash")]
 	[InlineData("WYVERN_SIEGE", "wait 31|show CastleGate", "played=gate-crash")]
+	[InlineData("WYVERN_SIEGE", "wait 74.5|call Cart TrackCart.get_IsRemovedFromTrack", "True")]
 	[InlineData("DREAD_BLOOD", "wait 2|show HorrorEngine", "playing=")]
 	[InlineData("NEON_RIDER", "wait 28|call PortalDoor OcclusionPortal.get_open", "True")]
 	public void EachScenarioScriptActsInItsRide(string sku, string commands, string expected)
@@ -68,6 +69,13 @@ public class ScenarioJobs
 		var s = Session.Start(Ride(sku, "Singleplayer", new[] { "press touchpad" }.Concat(commands.Split('|')).Concat(new[] { "wait 100", "state" }).ToArray()));
 		Assert.Contains(expected, s.After(commands.Split('|')[1]));
 		Assert.Contains("state MENU", s.After("wait 100"));
+	}
+
+	[Fact]
+	public void NeonRiderEndsWithTheFinalChoiceForAnotherScenariosCart()
+	{
+		var s = Session.Start(Session.Boot, "click NEON_RIDER", "wait 1", "click Singleplayer", "wait 1", "click LeftArrow", "click BuyDownload", "wait 8", "press touchpad", "wait 70.2", "state");
+		Assert.Contains("[state] PLAYING\n[state] MENU\n> state", s.Output);
 	}
 
 	[Fact]
