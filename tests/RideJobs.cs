@@ -120,12 +120,14 @@ public class RideJobs
 	}
 
 	[Fact]
-	public void TheBackButtonEndsARideAndRestartsARace()
+	public void TheBackButtonEndsARideAndRestartsARaceOrAMultiplayerRide()
 	{
 		var ride = Session.Start(Then(Ride, "press app", "wait 6"));
 		Assert.Contains("> press app\n> wait 6\n[state] MENU", ride.Output);
 		var race = Session.Start(Session.Boot, "click Race", "wait 1", "click BuyDownload", "wait 8", "click CheckpointPlay", "wait 1", "press app", "wait 10");
 		Assert.Contains("> press app\n> wait 10\n[state] LOADING\n[play games] achievement YOUR_ACHIEVEMENT_ID_ARCADE_MODE 100%\n[state] LOADED", race.Output);
+		var together = Session.Start(Session.Boot, "click Multiplayer", "wait 10", "call GameController GameController.ChangeState PLAYING", "wait 2", "press app", "wait 8");
+		Assert.Contains("> press app\n> wait 8\n[state] LOADING\n[state] LOADED", together.Output);
 	}
 }
 

@@ -2,7 +2,8 @@
 // asynchronous load takes a quarter of a second, its progress rising), the script lifecycle (Awake, OnEnable,
 // Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy; found by reflection, private too),
 // coroutines, Invoke, deferred Destroy and Instantiate; as Unity's serializer does, a component's serialized
-// string fields start as "". One frame is 1/60 s, scaled by Time.timeScale. Nothing here is game logic.
+// string fields start as "", its arrays and lists empty. One frame is 1/60 s, scaled by Time.timeScale.
+// Nothing here is game logic.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -605,14 +606,18 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>As Unity's serializer gives a component: its serialized string fields hold "", never null.</summary>
+		/// <summary>As Unity's serializer gives a component: its serialized string fields hold "", its arrays and lists
+		/// an empty one, never null.</summary>
 		internal static void Serialize(Component c)
 		{
 			for (Type t = c.GetType(); !IsStub(t); t = t.BaseType)
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.FieldType == typeof(string) && Serialized(f) && f.GetValue(c) == null) f.SetValue(c, "");
+					if (f.GetValue(c) != null || !Serialized(f)) continue;
+					if (f.FieldType == typeof(string)) f.SetValue(c, "");
+					else if (f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+					else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(f.FieldType));
 				}
 			}
 		}
