@@ -131,6 +131,20 @@ public class DeviceRules : InProcess
 		Assert.Equal(power, Devices.GetGPUPower(), 3);
 	}
 
+	[Fact]
+	public void TheFpsReportNamesTheDaydreamPlatformThoughNothingAskedForItBefore()
+	{
+		ResetStatics(typeof(Devices));
+		XRSettings.loadedDeviceName = "daydream";
+		XRSettings.supportedDevices = new[] { "daydream", "cardboard" };
+		GvrSettings.ViewerPlatform = GvrSettings.ViewerPlatformType.Daydream;
+		AndroidJavaObject.Values["android.os.Build$VERSION.SDK_INT"] = 26;
+		AndroidJavaObject.Values["com.google.vr.ndk.base.DaydreamApi.isDaydreamReadyPlatform"] = true;
+		Controller();
+		Devices.ReportDeviceFPS("ROCK_FALLS", 60f, 90f);
+		Assert.StartsWith("ROCK_FALLS,60,90,Daydream Android,", (string)UnityEngine.Analytics.AnalyticsEvent.Sent.Last().data["device_info"]);
+	}
+
 	[Theory]
 	[InlineData("daydream", "SM-G965F", 1f, CoasterType.CASUAL, 0.9f)]
 	[InlineData("daydream", "SM-G965F", 1f, CoasterType.NORMAL, 0.855f)]

@@ -170,7 +170,7 @@ namespace ElnoTor
         {
             string configName = string.Empty;
 
-            if (isDaydream)
+            if (IsDaydream)
                 configName = "Daydream";
             else if (IsCardboard)
                 configName = "Cardboard";
@@ -395,13 +395,16 @@ namespace ElnoTor
                 Debug.LogError("Exception while connecting to the Activity: " + e);
                 return false;
             }
-            AndroidJavaClass jc = new AndroidJavaClass(PACKAGE_DAYDREAM_API_CLASS);
-            if (jc == null || activity == null)
+            using (AndroidJavaClass jc = new AndroidJavaClass(PACKAGE_DAYDREAM_API_CLASS))
+            using (activity)
             {
-                return false;
-            }
+                if (jc == null || activity == null)
+                {
+                    return false;
+                }
 
-            return jc.CallStatic<bool>(METHOD_IS_DAYDREAM_READY, activity);
+                return jc.CallStatic<bool>(METHOD_IS_DAYDREAM_READY, activity);
+            }
         }
 
         public static bool PlayerSettingsHasCardboard()
