@@ -115,3 +115,57 @@ public class RideRules : InProcess
 		Assert.Equal(70000, PlayGamesPlatform.Boards["board_test"][PlayGamesPlatform.PlayerId]);
 	}
 }
+
+public class ScenarioScriptRules : InProcess
+{
+	[Fact]
+	public void TheHorrorCarRunsOneSawCycleAtATimeAndCutsAfterAStall()
+	{
+		IController<PlayerStarter>.Instance = null;
+		var go = new GameObject("HorrorEngine");
+		go.AddComponent<Animator>();
+		AudioSource saw = new GameObject("Saws").AddComponent<AudioSource>(), cutting = new GameObject("SawsCutting").AddComponent<AudioSource>();
+		var speed = go.AddComponent<RenleRix.DreadBlood.PlayerAnimSpeed>();
+		speed.EngineAudioSource = go.AddComponent<AudioSource>();
+		speed.LeftSmoke = go.AddComponent<ParticleSystem>();
+		speed.RightSmoke = new GameObject("SmokeRight").AddComponent<ParticleSystem>();
+		speed.SawAudioSource = saw;
+		speed.SawCuttingAudioSource = cutting;
+		speed.SawStart = new AudioClip { name = "saw-start", length = 1.5f };
+		speed.SawEnd = new AudioClip { name = "saw-end", length = 1f };
+		speed.SawIdle = new AudioClip { name = "saw-idle", length = 3f };
+		speed.SawMinRange = speed.SawMaxRange = 20f;
+		int Starts() => saw.Played.Count(c => c == speed.SawStart);
+		Frames(1);
+		speed.StartEngine();
+		Frames(600);
+		Assert.Equal(1, Starts());
+		speed.PlaySaws();
+		Frames(2100);
+		Assert.Equal(3, Starts());
+		speed.StopEngine();
+		speed.StartEngine();
+		Frames(1);
+		speed.StopEngine();
+		speed.PlaySaws();
+		Frames(100);
+		Assert.True(cutting.isPlaying);
+	}
+
+	[Fact]
+	public void ArmageddonsIntroWithoutFlamesLeavesTheRandomFlamesRunning()
+	{
+		var go = new GameObject("ArmageddonEngine");
+		go.AddComponent<Animator>();
+		var speed = go.AddComponent<RenleRix.Armageddon.PlayerAnimSpeed>();
+		speed.EngineAudioSource = go.AddComponent<AudioSource>();
+		speed.EngineAudioEFX = new GameObject("EngineEffects").AddComponent<AudioSource>();
+		speed.InitClip = new AudioClip { name = "engine-start", length = 17f };
+		speed.MotorClip = new AudioClip { name = "engine-loop", length = 4f };
+		speed.InitClipAudioCurve = speed.EngineAudioCurve = new AnimationCurve(new Keyframe(0f, 0.5f));
+		speed.FlameRunsClips = new[] { new AudioClip { name = "flame-run", length = 2f } };
+		Frames(1100);
+		Assert.Empty(Engine.Errors);
+		Assert.Equal("flame-run", speed.EngineAudioEFX.clip.name);
+	}
+}

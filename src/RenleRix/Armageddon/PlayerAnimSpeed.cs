@@ -182,7 +182,7 @@ namespace RenleRix.Armageddon
             {
                 yield return new WaitForSeconds(EngineAudioEFX.clip.length);
             }
-            else
+            else if (FlamesVFX.Length > 0)
             {
                 yield return new WaitForSeconds(FlamesVFX[0].main.duration);
             }

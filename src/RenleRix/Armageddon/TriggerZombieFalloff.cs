@@ -14,7 +14,7 @@ namespace RenleRix.Armageddon
 
         void OnTriggerEnter(Collider other)
         {
-            if ((other.tag == "Player") && body.transform.parent.gameObject.activeSelf)
+            if ((other.tag == "Player") && body.transform.parent != null && body.transform.parent.gameObject.activeSelf)
             {
                 audio.Play();
                 body.transform.parent = null;

@@ -28,6 +28,7 @@ namespace RenleRix.DreadBlood
         Animator anim;
         Player player;
         bool isPlayingSaws;
+        int sawsRuns;
         float engineSpeed;
 
         ParticleSystem.MainModule leftMain;
@@ -107,7 +108,12 @@ namespace RenleRix.DreadBlood
             EngineAudioSource.Play();
             LeftSmoke.Play();
             RightSmoke.Play();
-            StartCoroutine(PlaySawsRoutine());
+            // One saw cycle chain at a time: a new one starts only when none has run since the
+            // engine was created or stopped.
+            if (sawsRuns == 0)
+            {
+                StartCoroutine(PlaySawsRoutine());
+            }
         }
 
         public void StopEngine()
@@ -118,6 +124,8 @@ namespace RenleRix.DreadBlood
             LeftSmoke.Stop();
             RightSmoke.Stop();
             StopAllCoroutines();
+            isPlayingSaws = false;
+            sawsRuns = 0;
             anim.SetFloat("SawSpeed", 0);
             SawAudioSource.Stop();
             SawCuttingAudioSource.Stop();
@@ -138,6 +146,7 @@ namespace RenleRix.DreadBlood
         /// </summary>
         IEnumerator PlaySawsRoutine(bool forceCuttingSaw = false)
         {
+            int run = ++sawsRuns;
             isPlayingSaws = true;
 
             SawAudioSource.clip = SawStart;
@@ -174,9 +183,9 @@ namespace RenleRix.DreadBlood
 
             // If PlaySaws started a run during the pause, that run carries the chain on and this
             // one ends.
-            if (!isPlayingSaws)
+            if (run == sawsRuns)
             {
-                yield return StartCoroutine(PlaySawsRoutine());
+                StartCoroutine(PlaySawsRoutine());
             }
         }
     }
