@@ -106,14 +106,14 @@ public class TriggerCameraFar : TriggerOptimization
 		}
 
 		AlreadyTriggered = !AlreadyTriggered;
-		if (enableFog == true)
+		if (enableFogToUse == true)
 			RenderSettings.fog = true;
 		else
 			RenderSettings.fog = false;
 
 		StartCoroutine(FogTransition());
 
-		if (excludeSkybox == true)
+		if (excludeSkyboxToUse == true)
 		{
 			for (int i = 0; i < cameras.Length; i++)
 			{
@@ -121,21 +121,21 @@ public class TriggerCameraFar : TriggerOptimization
 			}
 		}
 
-		if (setSkybox != null)
+		if (setSkyboxToUse != null)
 		{
 			for (int i = 0; i < cameras.Length; i++)
 			{
 				ScreenFade.Instance.SetBackupClearFlags(cameras[i], CameraClearFlags.Skybox);
 
-				if (RenderSettings.skybox != setSkybox)
+				if (RenderSettings.skybox != setSkyboxToUse)
 				{
-					RenderSettings.skybox = setSkybox;
+					RenderSettings.skybox = setSkyboxToUse;
 
 					Skybox skbx = cameras[i].GetComponent<Skybox>();
 					if (skbx == null)
 						skbx = cameras[i].gameObject.AddComponent<Skybox>();
 
-					skbx.material = setSkybox;
+					skbx.material = setSkyboxToUse;
 				}
 			}
 		}
@@ -168,7 +168,7 @@ public class TriggerCameraFar : TriggerOptimization
 				newSmallObjectsFarPrevious = layerCullDistances[i];
 
 			if (i == farObjectsIndex)
-				newFarObjectsFarPrevious = layerCullDistances[i];
+				newFarObjectsFarPrevious = layerCullDistances[i] > 0 ? layerCullDistances[i] : newFarPrevious;
 		}
 
 		if (IController<PlayerStarter>.Instance.Player.MainCamera && IController<PlayerStarter>.Instance.Player.MainCamera.clearFlags == CameraClearFlags.Skybox)
@@ -186,27 +186,27 @@ public class TriggerCameraFar : TriggerOptimization
 	{
 		bool alreadyChangedCamera = false;
 		// first updates Culling before opening
-		if (changeCameraFar == true)
+		if (changeCameraFarToUse == true)
 		{
-			if (IController<PlayerStarter>.Instance.Player.MainCamera && IController<PlayerStarter>.Instance.Player.MainCamera.farClipPlane < newFarObjectsFar)
+			if (IController<PlayerStarter>.Instance.Player.MainCamera && IController<PlayerStarter>.Instance.Player.MainCamera.farClipPlane < newFarObjectsFarToUse)
 			{
 				alreadyChangedCamera = true;
 
 				for (int i = 0; i < cameras.Length; i++)
 				{
-					cameras[i].farClipPlane = newFarObjectsFar;
+					cameras[i].farClipPlane = newFarObjectsFarToUse;
 				}
 
 				float[] layerCullDistances = new float[32];
 
 				for (int i = 0; i < layerCullDistances.Length; i++)
 				{
-					layerCullDistances[i] = newFar;
+					layerCullDistances[i] = newFarToUse;
 				}
 
 				layerCullDistances[LayerMask.NameToLayer("Particles")] = 15;
-				layerCullDistances[LayerMask.NameToLayer("SmallObjects")] = newSmallObjectsFar;
-				layerCullDistances[LayerMask.NameToLayer("FarObjects")] = newFarObjectsFar;
+				layerCullDistances[LayerMask.NameToLayer("SmallObjects")] = newSmallObjectsFarToUse;
+				layerCullDistances[LayerMask.NameToLayer("FarObjects")] = newFarObjectsFarToUse;
 
 				for (int i = 0; i < cameras.Length; i++)
 				{
@@ -215,7 +215,7 @@ public class TriggerCameraFar : TriggerOptimization
 			}
 		}
 
-		float interval = 1 / transitionTime;
+		float interval = 1 / transitionTimeToUse;
 		float timeToGo = 0.0f;
 
 		float initialStartDistance = RenderSettings.fogStartDistance;
@@ -229,12 +229,12 @@ public class TriggerCameraFar : TriggerOptimization
 		Color color = initialColor;
 		while (timeToGo < 1)
 		{
-			startDistance = Mathf.Lerp(initialStartDistance, newStartDistance, timeToGo);
-			endDistance = Mathf.Lerp(initialEndDistance, newEndDistance, timeToGo);
-			fogDensity = Mathf.Lerp(initialFogDensity, newFogDensity, timeToGo);
-			color = Color.Lerp(initialColor, newColor, timeToGo);
+			startDistance = Mathf.Lerp(initialStartDistance, newStartDistanceToUse, timeToGo);
+			endDistance = Mathf.Lerp(initialEndDistance, newEndDistanceToUse, timeToGo);
+			fogDensity = Mathf.Lerp(initialFogDensity, newFogDensityToUse, timeToGo);
+			color = Color.Lerp(initialColor, newColorToUse, timeToGo);
 
-			if (enableFog == true)
+			if (enableFogToUse == true)
 			{
 				RenderSettings.fogStartDistance = startDistance;
 				RenderSettings.fogEndDistance = endDistance;
@@ -255,42 +255,42 @@ public class TriggerCameraFar : TriggerOptimization
 		}
 
 		// ensure that at end it reaches the target value
-		if (enableFog == true)
+		if (enableFogToUse == true)
 		{
-			RenderSettings.fogStartDistance = newStartDistance;
-			RenderSettings.fogEndDistance = newEndDistance;
-			RenderSettings.fogColor = newColor;
-			RenderSettings.fogDensity = newFogDensity;
+			RenderSettings.fogStartDistance = newStartDistanceToUse;
+			RenderSettings.fogEndDistance = newEndDistanceToUse;
+			RenderSettings.fogColor = newColorToUse;
+			RenderSettings.fogDensity = newFogDensityToUse;
 		}
 		if (IController<PlayerStarter>.Instance.Player.MainCamera)
 		{
 			for (int i = 0; i < cameras.Length; i++)
 			{
-				ScreenFade.Instance.SetBackupColor(cameras[i], newColor);
+				ScreenFade.Instance.SetBackupColor(cameras[i], newColorToUse);
 			}
 		}
 		// if didn't already changedculling before closing, then change at final to ensure reaches correct value
 		if (alreadyChangedCamera == false)
 		{
-			if (changeCameraFar == true)
+			if (changeCameraFarToUse == true)
 			{
 				if (IController<PlayerStarter>.Instance.Player.MainCamera)
 				{
 					for (int i = 0; i < cameras.Length; i++)
 					{
-						cameras[i].farClipPlane = newFarObjectsFar;
+						cameras[i].farClipPlane = newFarObjectsFarToUse;
 					}
 
 					float[] layerCullDistances = new float[32];
 
 					for (int i = 0; i < layerCullDistances.Length; i++)
 					{
-						layerCullDistances[i] = newFar;
+						layerCullDistances[i] = newFarToUse;
 					}
 
 					layerCullDistances[LayerMask.NameToLayer("Particles")] = 15;
-					layerCullDistances[LayerMask.NameToLayer("SmallObjects")] = newSmallObjectsFar;
-					layerCullDistances[LayerMask.NameToLayer("FarObjects")] = newFarObjectsFar;
+					layerCullDistances[LayerMask.NameToLayer("SmallObjects")] = newSmallObjectsFarToUse;
+					layerCullDistances[LayerMask.NameToLayer("FarObjects")] = newFarObjectsFarToUse;
 
 					for (int i = 0; i < cameras.Length; i++)
 					{

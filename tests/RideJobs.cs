@@ -88,11 +88,13 @@ public class RideJobs
 	[Fact]
 	public void TheTrackTriggersActAsTheCartPasses()
 	{
-		var s = Session.Start(Then(Ride, "wait 4", "show StationMusic", "wait 10", "show StationBuilding", "wait 8", "call RenderSettings.get_fog", "wait 4", "show ValleyMusic",
-			"wait 4", "show Waterfall", "wait 28.8", "show Head", "wait 50", "call RenderSettings.get_fog"));
+		var s = Session.Start(Then(Ride, "wait 4", "show StationMusic", "wait 10", "show StationBuilding", "wait 8", "call RenderSettings.get_fog", "enter CanyonFog", "call RenderSettings.get_fog", "wait 4",
+			"show ValleyMusic", "call MainCamera Camera.get_farClipPlane", "wait 4", "show Waterfall", "wait 28.8", "show Head", "wait 50", "call RenderSettings.get_fog"));
 		Assert.Contains("playing=station-music", s.Line("StationMusic"));
 		Assert.Contains("(inactive)", s.Line("StationBuilding"));
 		Assert.Contains("> call RenderSettings.get_fog\nTrue", s.Output);
+		Assert.Contains("> enter CanyonFog\n> call RenderSettings.get_fog\nFalse", s.Output);
+		Assert.Contains("get_farClipPlane\n1000\n", s.Output);
 		Assert.Contains("playing=valley-music", s.Line("ValleyMusic"));
 		Assert.Contains("playing=waterfall", s.Line("Waterfall"));
 		Assert.Contains("FollowGuide\n  FollowBanner", s.After("show Head"));
