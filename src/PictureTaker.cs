@@ -223,6 +223,7 @@ public class PictureTaker : IController<PictureTaker>
 
         // Encode texture into PNG
         byte[] bytes = renderResult.EncodeToPNG();
+        Destroy(renderResult);
 
         if (!Directory.Exists(filename))
         {
@@ -249,7 +250,7 @@ public class PictureTaker : IController<PictureTaker>
         if (IController<GameController>.Instance.UIManager.HasTrackedControllers() == true && isShowingSelfieStick == true)
         {
 
-            if (localSelfieStick.IsShowing == true)
+            if (localSelfieStick != null && localSelfieStick.IsShowing == true)
             {
                 Debug.Log("[SELFIE] Taking Selfie");
                 if ((timeStarted > 0f && (Time.time - timeStarted) > 1f) || IController<GameController>.Instance.UIManager.HasTrackedControllers() == false)
@@ -381,13 +382,13 @@ public class PictureTaker : IController<PictureTaker>
 
                 if (selfiesStick[i].IsRightHand == isRightHand)
                 {            
-                    if(selfiesStick[i].IsLocalUser == true)
+                    if(selfiesStick[i].IsLocalUser == true && isLocal == true)
                     {
                         localSelfieStick = selfiesStick[i];                  
                         Debug.Log("[SELFIE] Found Local Selfie Stick");
                         break;
                     }
-                    else if(isLocal == false)
+                    else if(selfiesStick[i].IsLocalUser == false && isLocal == false)
                     {
                         remoteSelfieStick = selfiesStick[i];  
                         Debug.Log("[SELFIE] Found Remote Selfie Stick");

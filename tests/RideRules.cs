@@ -114,4 +114,20 @@ public class RideRules : InProcess
 		Assert.Equal(60000f, PlayerPrefs.GetFloat("board_test_LastLeaderboard"));
 		Assert.Equal(70000, PlayGamesPlatform.Boards["board_test"][PlayGamesPlatform.PlayerId]);
 	}
+
+	[Fact]
+	public void TheOtherRidersSelfieStickOpensThoughTheRidersOwnIsInTheSameHand()
+	{
+		Animator Stick(bool local)
+		{
+			var go = new GameObject("SelfieStick");
+			SelfieStick stick = go.AddComponent<SelfieStick>();
+			stick.IsLocalUser = local;
+			return stick.Animator = go.AddComponent<Animator>();
+		}
+		Stick(true);
+		Animator remote = Stick(false);
+		new GameObject("PictureCameras").AddComponent<PictureTaker>().ShowRemoteSelfieStick();
+		Assert.Equal(new[] { "Open" }, remote.Triggers);
+	}
 }

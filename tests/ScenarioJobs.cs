@@ -38,9 +38,11 @@ public class ScenarioJobs
 	public void ASelfieWithTheSelfieStickSavesAPhotoAndSantaPoses()
 	{
 		var session = new Session();
-		session.Run(Ride("ROCK_FALLS", "Singleplayer", "press touchpad", "wait 1", "call PictureCameras PictureTaker.ShowSelfieStick", "show Santa",
+		session.Run(Ride("ROCK_FALLS", "Singleplayer", "press touchpad", "wait 1", "call PictureCameras PictureTaker.ShowSelfieStick true",
+			"call PictureCameras PictureTaker.TakeSelfie", "call PictureCameras PictureTaker.ShowSelfieStick", "show Santa",
 			"call SelfieStick SelfieStick.ShowAfterOpen", "wait 1.5", "call PictureCameras PictureTaker.TakeSelfie", "wait 2", "show SelfieStick"));
-		Assert.Contains("animator=Pose", session.Line("Santa", "call PictureCameras PictureTaker.ShowSelfieStick"));
+		Assert.DoesNotContain("error:", session.Output);
+		Assert.Contains("animator=Pose", session.Line("Santa", "call PictureCameras PictureTaker.ShowSelfieStick\n"));
 		Assert.Contains("animator=Close", session.Line("SelfieStick", "call PictureCameras PictureTaker.TakeSelfie"));
 		Assert.Equal((1920, 1080), RideJobs.Png(Directory.GetFiles(Path.Combine(session.Data, "epic-roller-coasters", "bigphotos")).Single()));
 	}
