@@ -50,6 +50,8 @@ public class ScreenFade : MonoBehaviour
 
 	private bool isDestroing = false;
 
+	private int fadeNumber;
+
 	private CameraState[] cameras;
 
     private YieldInstruction waitEndFrame = new WaitForEndOfFrame();
@@ -141,10 +143,11 @@ public class ScreenFade : MonoBehaviour
 			}
 
             // In magic window mode the camera view follows the device gyro.
-            if (IController<GameController>.Instance.MagicWindow) sceneCameras[i].gameObject.AddComponent<GyroController>();
+            if (IController<GameController>.Instance.MagicWindow && !sceneCameras[i].gameObject.GetComponent<GyroController>()) sceneCameras[i].gameObject.AddComponent<GyroController>();
 		}
 		if (UsePostFX)
 		{
+			Camera.onPostRender = (Camera.CameraCallback)Delegate.Remove(Camera.onPostRender, new Camera.CameraCallback(OnInternalPostRender));
 			Camera.onPostRender = (Camera.CameraCallback)Delegate.Combine(Camera.onPostRender, new Camera.CameraCallback(OnInternalPostRender));
 		}
 	}
@@ -204,7 +207,7 @@ public class ScreenFade : MonoBehaviour
 		float f = cam.fieldOfView * 0.5f;
 		f *= (float)Math.PI / 180f;
 		float num2 = Mathf.Tan(f) * num;
-		float num3 = num2 / (float)cam.pixelHeight * (float)cam.pixelWidth * cam.rect.width;
+		float num3 = num2 / (float)cam.pixelHeight * (float)cam.pixelWidth;
 		result.xMin = (0f - num3) * 1.25f;
 		result.xMax = num3 * 1.25f;
 		result.yMin = (0f - num2) * 1.25f;
@@ -251,6 +254,7 @@ public class ScreenFade : MonoBehaviour
 			Debug.Log("[SCREEN FADE] Escaping FadeIn because another fade is running");
 			return null;
 		}
+		fadeNumber++;
 		// Only exactly zero is instant and returns null. A negative time skips the loop and
 		// finishes after one frame.
 		if (time == 0f)
@@ -274,8 +278,9 @@ public class ScreenFade : MonoBehaviour
 
 	private IEnumerator FadeIn()
 	{
+		int number = fadeNumber;
 		yield return null;
-		if (cameras != null)
+		if (cameras != null && number == fadeNumber)
 		{
 			isInFadeOut = false;
 			isFading = true;
@@ -302,7 +307,7 @@ public class ScreenFade : MonoBehaviour
 			float elapsedTime = 0f;
 			fadeMaterial.color = fadeColor;
 			Color c = fadeColor;
-			while (elapsedTime < fadeTime)
+			while (elapsedTime < fadeTime && number == fadeNumber)
 			{
 				elapsedTime += Time.deltaTime;
 				// Alpha runs from 1 to 0. For example, 0.5 s into a 2 s fade gives 0.75.
@@ -311,8 +316,8 @@ public class ScreenFade : MonoBehaviour
 				fadeMaterial.color = c;
 				yield return waitEndFrame;
 			}
-			// isInFadeIn marks the screen as fully visible.
-			InstantlyFadeIn();
+			// isInFadeIn marks the screen as fully visible. A later fade that took over finishes instead.
+			if (number == fadeNumber) InstantlyFadeIn();
 		}
 	}
 
@@ -337,6 +342,7 @@ public class ScreenFade : MonoBehaviour
 			Debug.Log("[SCREEN FADE] Escaping FadeOut because another fade is running");
 			return null;
 		}
+		fadeNumber++;
 		isInFadeIn = false;
 		if (time == 0f)
 		{
@@ -349,6 +355,7 @@ public class ScreenFade : MonoBehaviour
 
 	private IEnumerator FadeOut()
 	{
+		int number = fadeNumber;
 		if (cameras != null)
 		{
 			isFading = true;
@@ -363,7 +370,7 @@ public class ScreenFade : MonoBehaviour
 			float elapsedTime = 0f;
 			fadeMaterial.color = fadeColor;
 			Color c = fadeColor;
-			while (elapsedTime < fadeTime)
+			while (elapsedTime < fadeTime && number == fadeNumber)
 			{
 				elapsedTime += Time.deltaTime;
 				// Alpha runs from 0 to 1. For example, 0.5 s into a 2 s fade gives 0.25.
@@ -372,8 +379,8 @@ public class ScreenFade : MonoBehaviour
 				yield return waitEndFrame;
 			}
 			// Once the overlay is opaque, the cameras are blanked and the overlay is hidden, since
-			// the blanked cameras already show black.
-			InstantlyFadeOut();
+			// the blanked cameras already show black. A later fade that took over finishes instead.
+			if (number == fadeNumber) InstantlyFadeOut();
 		}
 	}
 

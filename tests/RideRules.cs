@@ -3,6 +3,7 @@ using System.Linq;
 using GooglePlayGames;
 using TMPro;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 using ZenFulcrum.Track;
 
@@ -129,5 +130,31 @@ public class RideRules : InProcess
 		Animator remote = Stick(false);
 		new GameObject("PictureCameras").AddComponent<PictureTaker>().ShowRemoteSelfieStick();
 		Assert.Equal(new[] { "Open" }, remote.Triggers);
+	}
+
+	[Fact]
+	public void TheScreenFadeCoversAHalfWidthViewOnceAfterSeveralLoadsAndTheLastFadeWins()
+	{
+		Object.DontDestroyOnLoad(Controller().gameObject);
+		Camera.onPostRender = null;
+		Camera camera = null;
+		Engine.AddScene("Half", () => (camera = new GameObject("Camera").AddComponent<Camera>()).rect = new Rect(0, 0, 0.5f, 1));
+		var fade = new GameObject("ScreenFade").AddComponent<ScreenFade>();
+		Object.DontDestroyOnLoad(fade.gameObject);
+		SceneManager.LoadScene("Half");
+		Frames(2);
+		Vector3[] quad = camera.GetComponent<MeshFilter>().mesh.vertices;
+		Assert.Equal(camera.pixelWidth / (float)camera.pixelHeight, quad[3].x / quad[3].y, 3);
+		fade.UsePostFX = true;
+		SceneManager.LoadScene("Half");
+		Frames(2);
+		SceneManager.LoadScene("Half");
+		Frames(2);
+		Assert.Single(Camera.onPostRender.GetInvocationList());
+		fade.FadeOut(1f);
+		Frames(10);
+		fade.FadeIn(0f);
+		Frames(70);
+		Assert.NotEqual(0, camera.cullingMask);
 	}
 }
