@@ -111,7 +111,7 @@ public class CartCollision : MonoBehaviour
                 {
                     Debug.Log("ColliderAudio " + trackAudio.clip.name);
                     trackAudio.Play();
-                    audio.volume = 0.75f;
+                    if (audio) audio.volume = 0.75f;
                 }
 
                 if (audio)

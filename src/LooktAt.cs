@@ -63,7 +63,9 @@ public class LooktAt : MonoBehaviour
 		if (DoOnUpdate) {
 			return;
 		}
-		isFollowing	= false;
+		if (other.CompareTag ("Player")) {
+			isFollowing	= false;
+		}
 	}
 
 	IEnumerator Follow ()

@@ -40,7 +40,7 @@ public class TriggerChangeSound : MonoBehaviour
 		{
 			elapsedTime += Time.deltaTime;
 			volume = Mathf.Clamp01(elapsedTime / fadeTime);
-			audio.volume = Mathf.Clamp(volume, 0f, maxVolume);
+			audio.volume = Mathf.Clamp(volume * maxVolume, 0f, maxVolume);
 
 			yield return fadeInstruction;
 		}
@@ -58,7 +58,7 @@ public class TriggerChangeSound : MonoBehaviour
 		while (elapsedTime < fadeTime)
 		{
 			elapsedTime += Time.deltaTime;
-			volume = volumeInit - Mathf.Clamp01(elapsedTime / fadeTime);
+			volume = volumeInit * (1f - Mathf.Clamp01(elapsedTime / fadeTime));
 			audio.volume = volume;
 
 			yield return fadeInstruction;

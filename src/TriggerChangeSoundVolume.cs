@@ -11,6 +11,11 @@ public class TriggerChangeSoundVolume : MonoBehaviour
     {
         if (other.CompareTag("Player") && audioSources != null && audioSources.Length > 0)
         {
+            if (IsInvoking("ChangeVolumeBack"))
+            {
+                CancelInvoke();
+                ChangeVolumeBack();
+            }
             volumesBkp = new float[audioSources.Length];
             for (int i = 0; i < audioSources.Length; i++)
             {

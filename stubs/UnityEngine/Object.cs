@@ -169,6 +169,7 @@ namespace UnityEngine
 		public void StopAllCoroutines() => Engine.StopAllCoroutines(this);
 		public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time);
 		public void CancelInvoke() => Engine.CancelInvoke(this);
+		public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
 	}
 
 	public class Transform : Component, IEnumerable
