@@ -56,6 +56,9 @@ public class LoadingState : GameState {
         if (OldState != GameStateEnum.PLAYING && OldState != GameStateEnum.LOADED) {
             Debug.Log("Loading bundle");
             yield return StartCoroutine(IController<GameController>.Instance.ScenarioManager.CurrentScenarioToLoad.DownloadBundle(true));
+            if (SceneManager.GetActiveScene().name == SCENE_NAME) {
+                yield break; // The bundle failed: the scene stays closed and the menu comes next.
+            }
         } else {
             Debug.Log("Loading only Scene");
             yield return StartCoroutine(IController<GameController>.Instance.ScenarioManager.CurrentScenarioToLoad.LoadOnlyGameScene());

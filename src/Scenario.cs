@@ -166,7 +166,7 @@ public class Scenario : MonoBehaviour {
         www.Dispose();
         Downloading = false;
 
-        if (startScene)
+        if (startScene && CurrentAssetBundle)
         {
             OpeningScene = true;
             AsyncOperation async = SceneManager.LoadSceneAsync(SceneName);
