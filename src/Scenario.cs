@@ -148,10 +148,13 @@ public class Scenario : MonoBehaviour {
 		}
 
         CurrentAssetBundle = www.assetBundle;
-		UpdateDownloadState(true, false);
+		UpdateDownloadState(true, !string.IsNullOrEmpty(www.error));
 
         if (!string.IsNullOrEmpty(www.error)) {
 			Debug.Log("[DLC] WWW Error: " + www.error);
+            if (OnError != null) {
+                OnError(SKU, www.error);
+            }
             if (IController<MessageBoxManager>.Instance) {
                 IController<MessageBoxManager>.Instance.ShowMessageBox("MESSAGE_CONNECT_INTERNET_02", 5f, false);
             }
@@ -216,7 +219,7 @@ public class Scenario : MonoBehaviour {
 
     public void UpdateDownloadState(bool hasFinished, bool hasError)
     {
-        if (hasFinished && OnDownloadFinished!=null)
+        if (hasFinished && !hasError && OnDownloadFinished!=null)
         {
             OnDownloadFinished(SKU);
         }

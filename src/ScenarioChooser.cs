@@ -497,6 +497,8 @@ public class ScenarioChooser : MonoBehaviour
 					SkusInDownload.Add(CurrentScenario.SKU);
 					BuyDownloadConfiguration.InsideIcon.sprite = DownloadingImage;
 					SetDownloadText(CurrentScenario.CurrentDownloadProgress);
+					CurrentScenario.OnDownloadFinished -= CurrentScenario_OnDownloadFinished;
+					CurrentScenario.OnError -= CurrentScenario_OnError;
 					CurrentScenario.OnDownloadFinished += CurrentScenario_OnDownloadFinished;
 					CurrentScenario.OnError += CurrentScenario_OnError;
 				}
@@ -594,6 +596,12 @@ public class ScenarioChooser : MonoBehaviour
 
 	void CurrentScenario_OnError(string arg1, string arg2)
 	{
+		if (CurrentScenario != null && arg1 == CurrentScenario.SKU)
+		{
+			BuyDownloadConfiguration.InsideIcon.sprite = DownloadImage;
+			ChangeText("DOWNLOAD", BuyDownloadConfiguration.TextMeshPro);
+		}
+		SkusInDownload.Remove(arg1);
 	}
 
 	void CurrentScenario_OnDownloadFinished(string sku)

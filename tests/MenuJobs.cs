@@ -101,6 +101,14 @@ public class MenuJobs
 		Assert.DoesNotContain("inactive", session.Line("Singleplayer"));
 		session.Run(new[] { Session.Boot, "click ARMAGEDDON", "wait 1", "show Singleplayer" });
 		Assert.DoesNotContain("inactive", session.Line("Singleplayer"));
+
+		var failing = new Session();
+		failing.Run(new[] { Session.Boot, "click ARMAGEDDON", "wait 1", "click BuyDownload", "wait 3", "show ChooserButtons", "click ROCK_FALLS", "wait 1", "click Singleplayer", "wait 1", "show BuyDownloadText" },
+			new[] { "--cdn", Path.Combine(failing.Data, "no-cdn") });
+		Assert.Contains("[MessageText] Connect to the internet and try again.", failing.Output);
+		Assert.Contains("(inactive)", failing.Line("Singleplayer", "show ChooserButtons"));
+		Assert.Contains("text=\"DOWNLOAD\"", failing.Line("BuyDownloadText", "show ChooserButtons"));
+		Assert.Contains("text=\"SELECT\"", failing.Line("BuyDownloadText", "click Singleplayer"));
 	}
 }
 
