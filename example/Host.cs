@@ -95,6 +95,7 @@ public sealed class Host
 		PlayGamesPlatform.Account = o.Account;
 		PlayGamesPlatform.PlayerId = "g-you";
 		PlayGamesPlatform.PlayerName = "Rider";
+		PlayGamesPlatform.WithoutImage.Add("g-you");
 		var players = new[] { ("g-ana", "Ana", 61250L), ("g-bruno", "Bruno", 64800L), ("g-chen", "Chen", 70125L), ("g-dora", "Dora", 75500L), ("g-emil", "Emil", 82040L), ("g-fatma", "Fatma", 90300L) };
 		foreach (ScenarioInfo s in Catalogue.Scenarios.Where(s => s.Board != null && s.Free))
 		{

@@ -157,6 +157,7 @@ public class LeaderboardControllerGooglePlay : Leaderboard
         UnityEngine.Debug.Log("[LEADERBOARD] WaitForImagesToLoad 1 Time: " + Time.time);
 
         int cont = 0;
+        float waitStart = Time.unscaledTime;
         do
         {
             cont = 0;
@@ -168,7 +169,7 @@ public class LeaderboardControllerGooglePlay : Leaderboard
                 }
             }
             yield return null;
-        } while (cont > 0);
+        } while (cont > 0 && Time.unscaledTime - waitStart < 5f); // A player with no profile picture never gets an image.
 
         UnityEngine.Debug.Log("[LEADERBOARD] WaitForImagesToLoad 2 Time: " + Time.time);
 

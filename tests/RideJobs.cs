@@ -61,6 +61,7 @@ public class RideJobs
 		var s = Session.Start(Then(RaceWon, "press app", "wait 10", "show CheckpointRank"));
 		Assert.Contains("text=\"Rider (You)\"", s.After("show CheckpointRank"));
 		Assert.Matches("Score text=\"00:4\\d\\.\\d{3}\"", s.After("show CheckpointRank"));
+		Assert.Contains("UserImage texture=none", s.After("show CheckpointRank"));
 	}
 
 	[Fact]

@@ -2,7 +2,8 @@
 // state is a host setting: signed in, signed out (the silent sign-in fails; an explicit sign-in signs the
 // player in) or not installed. Leaderboards and achievements are kept in memory: each player's best (lowest)
 // reported time is kept, and scores come back ranked, from the top or centred on the player, for everyone
-// or for the host's friends of the player.
+// or for the host's friends of the player. LoadUsers gives each profile a placeholder image, but none to the
+// players the host lists without one, as the service gives none to a player with no profile picture.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,6 +22,7 @@ namespace GooglePlayGames
 		public static string PlayerId = "g-player", PlayerName = "Player";
 		public static readonly HashSet<string> Friends = new HashSet<string>();
 		public static readonly Dictionary<string, string> Names = new Dictionary<string, string>();
+		public static readonly HashSet<string> WithoutImage = new HashSet<string>();
 		public static readonly List<(string id, string title, string description, int steps)> Achievements = new List<(string, string, string, int)>();
 
 		/// <summary>Board, then player, then best score.</summary>
@@ -95,7 +97,7 @@ namespace GooglePlayGames
 			{
 				id = id,
 				userName = id == user.id ? user.userName : Names.TryGetValue(id, out string n) ? n : id,
-				image = new Texture2D(96, 96) { name = "avatar " + id }
+				image = WithoutImage.Contains(id) ? null : new Texture2D(96, 96) { name = "avatar " + id }
 			}).ToArray<IUserProfile>());
 		}
 
