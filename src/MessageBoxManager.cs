@@ -35,7 +35,7 @@ public class MessageBoxManager : IController<MessageBoxManager>
 
     private IEnumerator ShowMessageBoxRoutine (string message, float closeAfter, bool hideIfShowing = false)
     {
-        yield return StartCoroutine(ShowMessageBoxRoutineWithouTranslate(Language.Get(message), closeAfter, false));
+        yield return StartCoroutine(ShowMessageBoxRoutineWithouTranslate(Language.Get(message), closeAfter, hideIfShowing));
     }
 
     private IEnumerator ShowMessageBoxRoutineWithouTranslate(string message, float closeAfter, bool hideIfShowing = false)

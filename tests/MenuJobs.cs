@@ -164,7 +164,9 @@ public class MenuJobsMore
 	public void MessagesTipsTutorialsAndTheAboutPanelAreShownTranslatedAndClosedOnTime()
 	{
 		var s = new Session().Run(new[] { Session.Boot, "show ControllerTipOneText", "wait 3", "show MessageText", "over About", "show Site", "out About", "show Site",
-			"click Singleplayer", "wait 1", "click BuyDownload", "wait 1.5", "show LoadingTip", "wait 8", "show ControllerTipOne" }, new[] { "--offline", "--language", "Spanish" });
+			"click Singleplayer", "wait 1", "click BuyDownload", "wait 1.5", "show LoadingTip", "wait 8", "show ControllerTipOne",
+			"call MessageBoxManager MessageBoxManager.ShowMessageBox UPDATE_INFO -1", "wait 1", "call MessageBoxManager MessageBoxManager.ShowMessageBox CORRUPTED_FILE 5 true", "wait 1" },
+			new[] { "--offline", "--language", "Spanish" });
 		Assert.Contains("text=\"Confirmar\"", s.Line("ControllerTipOneText"));
 		Assert.Contains("[MessageText] Sin conexión a internet. Conéctate para ver todas las montañas.", s.Output);
 		Assert.DoesNotContain("text=", s.Line("MessageText", "show MessageText"));
@@ -172,6 +174,7 @@ public class MenuJobsMore
 		Assert.Contains("(inactive)", s.Line("Site", "out About"));
 		Assert.Matches("Mira alrededor|Cada carro", s.Line("LoadingTip"));
 		Assert.Contains("text=\"Empezar\"", s.Line("ControllerTipOneText", "wait 8"));
+		Assert.Contains("[MessageText] Un archivo está dañado. Inténtalo de nuevo.", s.After("call MessageBoxManager MessageBoxManager.ShowMessageBox CORRUPTED_FILE"));
 	}
 
 	[Fact]
