@@ -33,7 +33,7 @@ public class Pagination : MonoBehaviour
         this.rightButton = rightButton;
 
         float totalPagesAux = float.Parse(numberOfItems.ToString()) / float.Parse(numberOfItemsPerPage.ToString());
-        this.totalPages = Mathf.CeilToInt(totalPagesAux);
+        this.totalPages = Mathf.Max(1, Mathf.CeilToInt(totalPagesAux));
         if (page > this.totalPages - 1)
         {
             page = this.totalPages - 1;
@@ -115,8 +115,15 @@ public class Pagination : MonoBehaviour
         {
             this.currentPageNumber += plus ? 1 : -1;
 
-            this.leftButton.gameObject.SetActive(true);
-            this.rightButton.gameObject.SetActive(true);
+            if (this.leftButton)
+            {
+                this.leftButton.gameObject.SetActive(true);
+            }
+
+            if (this.rightButton)
+            {
+                this.rightButton.gameObject.SetActive(true);
+            }
         }
 
         this.ShowPageElements();

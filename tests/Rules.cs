@@ -91,6 +91,11 @@ public class PaginationRules : InProcess
 		Assert.Equal(0, pagination.GetCurrentPage());
 		Assert.False(left.activeSelf);
 		Assert.True(right.activeSelf);
+
+		pagination.Configure(5, 0, left, right, 0);
+		pagination.NextPage(false, false);
+		Assert.Equal(0, pagination.GetCurrentPage());
+		Assert.False(right.activeSelf);
 	}
 }
 
