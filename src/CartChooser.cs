@@ -35,7 +35,7 @@ public class CartChooser : MonoBehaviour
         LeftArrow.OnOver  += LeftArrow_OnOver;
         LeftArrow.OnOut  += LeftArrow_OnOut; 
 
-        // scenarioChooser may be null; only the hover callbacks check for that.
+        // scenarioChooser may be null; every use checks for that.
         scenarioChooser = FindObjectOfType<ScenarioChooser>();
     }
 
@@ -118,7 +118,7 @@ public class CartChooser : MonoBehaviour
         {
             if (IsChristmasFirst == true)
             {
-                if (scenarioChooser.CurrentScenario.SKU == "ROCK_FALLS" || scenarioChooser.CurrentScenario.SKU == "ARMAGEDDON" || scenarioChooser.CurrentScenario.SKU == "791872")
+                if (scenarioSKU == "ROCK_FALLS" || scenarioSKU == "ARMAGEDDON" || scenarioSKU == "791872")
                 {
                     if (Carts[g].IsChristmas == true)
                     {
@@ -165,7 +165,9 @@ public class CartChooser : MonoBehaviour
 		ShowCar(Carts[currentCartIndex].CartPrefabMenu);
 
 		// Keeps the select button in step with the cart now shown.
-		scenarioChooser.ShowSelectCarButton(Carts[currentCartIndex].OriginalScenario);
+		if (scenarioChooser != null) {
+			scenarioChooser.ShowSelectCarButton(Carts[currentCartIndex].OriginalScenario);
+		}
 	}
 
 	public void HideCar()

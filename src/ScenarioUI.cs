@@ -58,7 +58,7 @@ public class ScenarioUI : MonoBehaviour
         RemoveAllMasks();
 
         CurrentScenarioIDInternal = ID;
-        if (ID < scenarioChooser.Scenarios.Length)
+        if (scenarioChooser != null && ID < scenarioChooser.Scenarios.Length)
         {
             CurrentScenarioID = ID;
             IController<GameController>.Instance.LastScenarioIndex = CurrentScenarioID;
