@@ -22,6 +22,11 @@ public class AboutManager : MonoBehaviour
 	{
 		AddListners();
 	}
+
+	private void OnDestroy()
+	{
+		RemoveListners();
+	}
 	#endregion
 
 	private void AddListners()

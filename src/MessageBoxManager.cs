@@ -9,6 +9,7 @@ public class MessageBoxManager : IController<MessageBoxManager>
     private Animator MessageAnimator;
     private Text MessageText;
     private GameObject MessageBoxGO;
+    private int shownCount;
 
     // Debug
     public bool ShowMessage;
@@ -51,6 +52,7 @@ public class MessageBoxManager : IController<MessageBoxManager>
         if (!Showing)
         {
             Showing = true;
+            int shownNumber = ++shownCount;
 
             // Set
             if (IController<GameController>.Instance.ScenarioManager.Chooser)
@@ -82,7 +84,7 @@ public class MessageBoxManager : IController<MessageBoxManager>
                 {
                     Debug.Log("Waiting " + closeAfter + " seconds.");
                     yield return new WaitForSeconds(closeAfter);
-                    if (this.MessageText.text == message)
+                    if (this.MessageText.text == message && shownNumber == shownCount)
                     {
                         this.HideMessageBox();
                     }
@@ -120,7 +122,7 @@ public class MessageBoxManager : IController<MessageBoxManager>
             {
                 if (this.MessageAnimator != null)
                 {
-                    GameObject.Destroy(this.MessageAnimator.gameObject);
+                    GameObject.Destroy(this.MessageAnimator.gameObject, doAnimation ? 0.3f : 0f);
                 }
             }
 

@@ -999,7 +999,7 @@ public class ScenarioChooser : MonoBehaviour
         if (!alreadyBlinkingSales)
         {
             alreadyBlinkingSales = true;
-            while (CurrentScenario.OnSale)
+            while (CurrentScenario != null && CurrentScenario.OnSale)
             {
                 Subtitle.enabled = !Subtitle.enabled;
                 yield return new WaitForSeconds(Subtitle.enabled ? 1f : .5f);

@@ -22,6 +22,7 @@ public class UITutorialChanger : MonoBehaviour {
         {
             return;
         }
+        GameController.Instance.UpdateTutorialEvent -= new GameController.UpdateTutorialAction(UpdateTutorialEvent);
         GameController.Instance.UpdateTutorialEvent += new GameController.UpdateTutorialAction(UpdateTutorialEvent);
         if (OneObj)
         {

@@ -77,9 +77,10 @@ public class VRInteractiveItem : EventTrigger
 
 	void OnDisable()
 	{
-		// Disabling an item under gaze still sends Out and resets the dwell. The null data is
+		// Only disabling an item under gaze sends Out and resets the dwell. The null data is
 		// never read by OnPointerExit.
-		OnPointerExit(null);
+		if (m_IsOver)
+			OnPointerExit(null);
 	}
 
 	public bool IsOver
