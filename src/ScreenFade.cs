@@ -81,13 +81,13 @@ public class ScreenFade : MonoBehaviour
 	private void OnLevelFinishedLoading(Scene scene, LoadSceneMode mode)
 	{
 		Debug.Log("[SCREEN_FADE] OnLevelFinishedLoading ScreenFade SetCameras");
-		Camera[] array = UnityEngine.Object.FindObjectsOfType<Camera>();
+		Camera[] sceneCameras = UnityEngine.Object.FindObjectsOfType<Camera>();
         // When a scene has no camera, the player's main camera is used if a PlayerStarter
         // controller exists.
-        if (array.Length == 0 && IController<PlayerStarter>.Instance) {
-            array = new Camera[] { IController<PlayerStarter>.Instance.Player.MainCamera };
+        if (sceneCameras.Length == 0 && IController<PlayerStarter>.Instance) {
+            sceneCameras = new Camera[] { IController<PlayerStarter>.Instance.Player.MainCamera };
         }
-		SetCameras(array);
+		SetCameras(sceneCameras);
 	}
 
 	private void SetCameras(Camera[] sceneCameras)
@@ -95,17 +95,17 @@ public class ScreenFade : MonoBehaviour
 		isInFadeIn = false;
 		// Cameras that already carry a MeshRenderer reuse their state from this previous list.
 		// Without a match, their state stays default, with no backup and no overlay.
-		CameraState[] array = cameras;
+		CameraState[] previousCameras = cameras;
 		cameras = new CameraState[sceneCameras.Length];
 		for (int i = 0; i < sceneCameras.Length; i++)
 		{
 			if (sceneCameras[i].gameObject.GetComponent<MeshRenderer>() != null)
 			{
-				for (int j = 0; j < array.Length; j++)
+				for (int j = 0; j < previousCameras.Length; j++)
 				{
-					if (sceneCameras[i].GetInstanceID() == array[j].camera.GetInstanceID())
+					if (sceneCameras[i].GetInstanceID() == previousCameras[j].camera.GetInstanceID())
 					{
-						cameras[i] = array[j];
+						cameras[i] = previousCameras[j];
 					}
 				}
 			}
@@ -147,28 +147,28 @@ public class ScreenFade : MonoBehaviour
 		}
 		if (UsePostFX)
 		{
-			Camera.onPostRender = (Camera.CameraCallback)Delegate.Remove(Camera.onPostRender, new Camera.CameraCallback(OnInternalPostRender));
-			Camera.onPostRender = (Camera.CameraCallback)Delegate.Combine(Camera.onPostRender, new Camera.CameraCallback(OnInternalPostRender));
+			Camera.onPostRender -= OnInternalPostRender;
+			Camera.onPostRender += OnInternalPostRender;
 		}
 	}
 
 	private void CreatePlane(CameraState camera)
 	{
-		if (!(camera.camera != null))
+		if (camera.camera == null)
 		{
 			return;
 		}
 		// The distance matches the one used in NearPlaneDimensions, so the quad fills the view at
 		// that depth.
-		float num = 1f;
+		float distance = 1f;
 		Mesh mesh = camera.filter.mesh;
 		Rect rect = NearPlaneDimensions(camera.camera);
 		mesh.vertices = new Vector3[4]
 		{
-			new Vector3(rect.xMin, rect.yMin, num),
-			new Vector3(rect.xMax, rect.yMin, num),
-			new Vector3(rect.xMin, rect.yMax, num),
-			new Vector3(rect.xMax, rect.yMax, num)
+			new Vector3(rect.xMin, rect.yMin, distance),
+			new Vector3(rect.xMax, rect.yMin, distance),
+			new Vector3(rect.xMin, rect.yMax, distance),
+			new Vector3(rect.xMax, rect.yMax, distance)
 		};
 		// The winding and the -forward normals make the quad face the camera.
 		mesh.triangles = new int[6]
@@ -200,18 +200,18 @@ public class ScreenFade : MonoBehaviour
 	private Rect NearPlaneDimensions(Camera cam)
 	{
 		Rect result = default(Rect);
-		float num = 1f;
+		float distance = 1f;
 		// Example: fov 60 at 1920x1080 with a full viewport gives tan 30° = 0.577 and a half width
 		// of 0.577 × 1920 / 1080 = 1.026. Scaling by 1.25 gives ±1.283 by ±0.722, so the quad
 		// overlaps the screen edges.
-		float f = cam.fieldOfView * 0.5f;
-		f *= (float)Math.PI / 180f;
-		float num2 = Mathf.Tan(f) * num;
-		float num3 = num2 / (float)cam.pixelHeight * (float)cam.pixelWidth;
-		result.xMin = (0f - num3) * 1.25f;
-		result.xMax = num3 * 1.25f;
-		result.yMin = (0f - num2) * 1.25f;
-		result.yMax = num2 * 1.25f;
+		float halfFov = cam.fieldOfView * 0.5f;
+		halfFov *= (float)Math.PI / 180f;
+		float halfHeight = Mathf.Tan(halfFov) * distance;
+		float halfWidth = halfHeight / cam.pixelHeight * cam.pixelWidth;
+		result.xMin = -halfWidth * 1.25f;
+		result.xMax = halfWidth * 1.25f;
+		result.yMin = -halfHeight * 1.25f;
+		result.yMax = halfHeight * 1.25f;
 		return result;
 	}
 
@@ -242,7 +242,7 @@ public class ScreenFade : MonoBehaviour
         SceneManager.sceneLoaded -= OnLevelFinishedLoading;
 		if (UsePostFX)
 		{
-			Camera.onPostRender = (Camera.CameraCallback)Delegate.Remove(Camera.onPostRender, new Camera.CameraCallback(OnInternalPostRender));
+			Camera.onPostRender -= OnInternalPostRender;
 		}
 	}
 
@@ -290,7 +290,7 @@ public class ScreenFade : MonoBehaviour
 				{
 					// The overlay becomes opaque before the camera settings are restored, so the
 					// scene never shows unfaded.
-					if (cameras[i].camera.enabled && (bool)cameras[i].renderer && !UsePostFX)
+					if (cameras[i].camera.enabled && cameras[i].renderer && !UsePostFX)
 					{
 						cameras[i].renderer.sharedMaterial = fadeMaterial;
 						cameras[i].renderer.enabled = true;
@@ -325,7 +325,7 @@ public class ScreenFade : MonoBehaviour
 	{
 		for (int i = 0; i < cameras.Length; i++)
 		{
-			if ((bool)cameras[i].renderer)
+			if (cameras[i].renderer)
 			{
 				cameras[i].renderer.enabled = false;
 			}
@@ -361,7 +361,7 @@ public class ScreenFade : MonoBehaviour
 			isFading = true;
 			for (int i = 0; i < cameras.Length; i++)
 			{
-				if (cameras[i].camera != null && cameras[i].camera.enabled && (bool)cameras[i].renderer && !UsePostFX)
+				if (cameras[i].camera != null && cameras[i].camera.enabled && cameras[i].renderer && !UsePostFX)
 				{
 					cameras[i].renderer.sharedMaterial = fadeMaterial;
 					cameras[i].renderer.enabled = true;
@@ -394,7 +394,7 @@ public class ScreenFade : MonoBehaviour
 			{
 				cameras[i] = MakeCameraBackup(cameras[i].camera, cameras[i]);
 			}
-			if ((bool)cameras[i].renderer && !UsePostFX)
+			if (cameras[i].renderer && !UsePostFX)
 			{
 				cameras[i].renderer.enabled = false;
 			}
