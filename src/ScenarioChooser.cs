@@ -594,14 +594,14 @@ public class ScenarioChooser : MonoBehaviour
 		}
 	}
 
-	void CurrentScenario_OnError(string arg1, string arg2)
+	void CurrentScenario_OnError(string sku, string error)
 	{
-		if (CurrentScenario != null && arg1 == CurrentScenario.SKU)
+		if (CurrentScenario != null && sku == CurrentScenario.SKU)
 		{
 			BuyDownloadConfiguration.InsideIcon.sprite = DownloadImage;
 			ChangeText("DOWNLOAD", BuyDownloadConfiguration.TextMeshPro);
 		}
-		SkusInDownload.Remove(arg1);
+		SkusInDownload.Remove(sku);
 	}
 
 	void CurrentScenario_OnDownloadFinished(string sku)

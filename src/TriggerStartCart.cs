@@ -19,9 +19,9 @@ public class TriggerStartCart : MonoBehaviour
 	// Start is called before the first frame update
 	void Start()
 	{
-        Player obj = FindObjectOfType<Player>();
-        if (obj != null)
-            cart = obj.Cart;
+        Player player = FindObjectOfType<Player>();
+        if (player != null)
+            cart = player.Cart;
         
     }
 

@@ -21,9 +21,9 @@ public class TriggerStopCart : MonoBehaviour
 	// Start is called before the first frame update
 	void Start()
     {
-        Player obj = FindObjectOfType<Player>();
-        if (obj != null)
-            cart = obj.Cart;
+        Player player = FindObjectOfType<Player>();
+        if (player != null)
+            cart = player.Cart;
     }
 
     void OnTriggerEnter(Collider other)

@@ -11,11 +11,11 @@ namespace RenleRix.DreadBlood
         {
             animSpeed = FindObjectOfType<PlayerAnimSpeed>();
 
-            AmplifyColorBase component = IController<PlayerStarter>.Instance.Player.MainCamera.GetComponent<AmplifyColorBase>();
-            if (component)
+            AmplifyColorBase colorFx = IController<PlayerStarter>.Instance.Player.MainCamera.GetComponent<AmplifyColorBase>();
+            if (colorFx)
             {
-                component.Exposure = 2f;
-                component.BlendAmount = 1;
+                colorFx.Exposure = 2f;
+                colorFx.BlendAmount = 1;
             }
             else if (lightsController)
             {

@@ -32,12 +32,12 @@ namespace RenleRix.DreadBlood
                         (CartType == CartType.NOT_ORIGINAL && !IController<PlayerStarter>.Instance.Player.IsSimulationCartOriginal) ||
                         CartType == CartType.BOTH)
                     {
-                        AmplifyColorBase component = IController<PlayerStarter>.Instance.Player.MainCamera.GetComponent<AmplifyColorBase>();
+                        AmplifyColorBase colorFx = IController<PlayerStarter>.Instance.Player.MainCamera.GetComponent<AmplifyColorBase>();
                         
-                        if (component)
+                        if (colorFx)
                         {
-                            component.Exposure = 1f;
-                            component.BlendAmount = 0f;
+                            colorFx.Exposure = 1f;
+                            colorFx.BlendAmount = 0f;
                         }
                         else
                         {
