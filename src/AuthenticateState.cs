@@ -18,7 +18,7 @@ public class AuthenticateState : GameState {
 
             if (googlePlatform) {
                 Debug.Log("[AUTHENTICATE] Waiting authenticate...");
-                yield return new WaitUntil(() => !(googlePlatform.CurrentMessageType == PlatformManagerDaydream.MessageType.NONE));
+                yield return new WaitUntil(() => googlePlatform.CurrentMessageType != PlatformManagerDaydream.MessageType.NONE);
                 Debug.Log("[AUTHENTICATE] CurrentMessageType: " + googlePlatform.CurrentMessageType);
             }
 

@@ -141,7 +141,7 @@ public class CheckpointController : IController<CheckpointController>
                 Checkpoints[i].Time = secondsInCurrentCheckpoint;
                 SaveCheckpoint(Checkpoints[i].PlayerPrefKey, secondsInCurrentCheckpoint);
 
-                if ((i) + 1 == Checkpoints.Count)
+                if (i + 1 == Checkpoints.Count)
                 {
                     ResetCheckpoints();
                     player.Cart.ChangeToScoreEvent(true, secondsInCurrentCheckpoint, DelayOnFinalCheckpoint);

@@ -11,12 +11,12 @@ public abstract class Leaderboard : IController<Leaderboard>
 
     public void AddOnAddScore()
     {
-        IController<PlayerStarter>.Instance.Player.OnShowScore += new Action<bool, float>(Player_OnShowScore);
+        IController<PlayerStarter>.Instance.Player.OnShowScore += Player_OnShowScore;
     }
 
     public void RemoveOnAddScore()
     {
-        IController<PlayerStarter>.Instance.Player.OnShowScore -= new Action<bool, float>(Player_OnShowScore);
+        IController<PlayerStarter>.Instance.Player.OnShowScore -= Player_OnShowScore;
     }
 
     private void Player_OnShowScore(bool won, float totalTime)

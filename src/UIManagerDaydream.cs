@@ -35,12 +35,12 @@ public class UIManagerDaydream : UIManager
 
     private void OnEnable()
     {
-        VRInteractiveItem.OnCounterPointerUpdate += new Action<float, float>(OnCounterPointerUpdate);
+        VRInteractiveItem.OnCounterPointerUpdate += OnCounterPointerUpdate;
     }
 
     private void OnDisable()
     {
-        VRInteractiveItem.OnCounterPointerUpdate -= new Action<float, float>(OnCounterPointerUpdate);
+        VRInteractiveItem.OnCounterPointerUpdate -= OnCounterPointerUpdate;
     }
 
     private void OnCounterPointerUpdate(float value, float limit)

@@ -22,8 +22,8 @@ public class UITutorialChanger : MonoBehaviour {
         {
             return;
         }
-        GameController.Instance.UpdateTutorialEvent -= new GameController.UpdateTutorialAction(UpdateTutorialEvent);
-        GameController.Instance.UpdateTutorialEvent += new GameController.UpdateTutorialAction(UpdateTutorialEvent);
+        GameController.Instance.UpdateTutorialEvent -= UpdateTutorialEvent;
+        GameController.Instance.UpdateTutorialEvent += UpdateTutorialEvent;
         if (OneObj)
         {
             OneText = OneObj.GetComponentInChildren<Text>(true);
@@ -122,6 +122,6 @@ public class UITutorialChanger : MonoBehaviour {
 
     void OnDestroy()
     {
-        GameController.Instance.UpdateTutorialEvent -= new GameController.UpdateTutorialAction(UpdateTutorialEvent);
+        GameController.Instance.UpdateTutorialEvent -= UpdateTutorialEvent;
     }
 }
